@@ -1,0 +1,276 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A drop from the monster's jaw: it grows in over 0.2 s, then falls under gravity, and it is
+/// flagged obsolete once it is fully below the screen so it can be reused.
+/// </summary>
+public class Drop : FSprite
+{
+    private bool _appearing;
+    private float _progress;
+    private float _velocity;
+    public bool obsolete;
+    private float _size;
+
+    public Drop(float scale)
+        : base("Menu_Monsters/Drop")
+    {
+        _size = scale;
+        anchorY = 1.0f;
+        obsolete = true;
+        // Assigns the sprite scale, not the parameter, because the parameter was already copied to
+        // _size.
+        scale = 0.0f;
+    }
+
+    public void Reset(float x, float y)
+    {
+        SetPosition(x, y);
+        _appearing = true;
+        obsolete = false;
+        _progress = 0.0f;
+        _velocity = 0.0f;
+        scale = 0.0f;
+        alpha = 0.0f;
+    }
+
+    public void Update(float time)
+    {
+        if (_appearing)
+        {
+            _progress += 5.0f * time;
+            scale = _progress * _size;
+            alpha = _progress;
+
+            if (_progress >= 1.0f)
+            {
+                _appearing = false;
+            }
+        }
+        else
+        {
+            // Gravity is 1000 units per second squared; there is no cap on falling speed.
+            _velocity -= (1000) * time;
+            y += _velocity * time;
+            if ((y + height * 0.5f) < -Futile.screen.halfHeight)
+            {
+                obsolete = true;
+            }
+        }
+    }
+}
+
+/// <summary>
+/// Two eyes with pupils that drift toward randomly chosen look targets and lids that blink by
+/// squashing each eye container vertically.
+/// </summary>
+public class MonsterEyes : FSpacer
+{
+    private FSpacer _leftContainer;
+    private FSpacer _rightContainer;
+    private FSprite _eyeLeft;
+    private FSprite _eyeRight;
+
+    private FSprite _pupilLeft;
+    private FSprite _pupilRight;
+
+    private Vector2 _pupilPosLeft;
+    private Vector2 _pupilPosRight;
+
+    private Vector2 _pupilPosLeftDest;
+    private Vector2 _pupilPosRightDest;
+    private float _lookTimer;
+
+    private float _nextBlinkTime;
+    private float _blinkProgress;
+    private bool _blinking;
+
+    public MonsterEyes() : base(FSpacerType.Horizontal, false)
+    {
+        spacing = 0.0f;
+
+        _nextBlinkTime = 3.0f;
+        _leftContainer = new FSpacer(FSpacerType.Horizontal, false);
+        AddChild(_leftContainer);
+        _eyeLeft = new FSprite("Menu_Monsters/Eye_Left");
+        _leftContainer.AddChild(_eyeLeft);
+
+        _rightContainer = new FSpacer(FSpacerType.Horizontal, false);
+        AddChild(_rightContainer);
+        _eyeRight = new FSprite("Menu_Monsters/Eye_Right");
+        _rightContainer.AddChild(_eyeRight);
+
+        _leftContainer.UpdatePositions();
+        _rightContainer.UpdatePositions();
+        UpdatePositions();
+
+        // Add pupils
+        _pupilLeft = new FSprite("Menu_Monsters/Pupil_Left");
+        // Pupils start offset down and outward from each eye's centre; these positions become the
+        // rest points that looks return to.
+        _pupilLeft.x = _eyeLeft.x - 6.0f;
+        _pupilLeft.y = _eyeLeft.y - 6.0f;
+        _leftContainer.AddStaticChild(_pupilLeft);
+
+        FSprite shineLeft = new FSprite("Menu_Monsters/Eye_Shine_Left");
+        shineLeft.x = _eyeLeft.x;
+        shineLeft.y = _eyeLeft.y;
+        _leftContainer.AddStaticChild(shineLeft);
+
+        FSprite lidLeft = new FSprite("Menu_Monsters/Eye_Lid_Left");
+        lidLeft.x = _eyeLeft.x;
+        lidLeft.y = _eyeLeft.y + 1;
+        _leftContainer.AddStaticChild(lidLeft);
+
+        _pupilRight = new FSprite("Menu_Monsters/Pupil_Right");
+        _pupilRight.x = _eyeRight.x + 6.0f;
+        _pupilRight.y = _eyeRight.y - 6.0f;
+        _rightContainer.AddStaticChild(_pupilRight);
+
+        FSprite shineRight = new FSprite("Menu_Monsters/Eye_Shine_Right");
+        shineRight.x = _eyeRight.x;
+        shineRight.y = _eyeRight.y;
+        _rightContainer.AddStaticChild(shineRight);
+
+        FSprite lidRight = new FSprite("Menu_Monsters/Eye_Lid_Right");
+        lidRight.x = _eyeRight.x;
+        lidRight.y = _eyeRight.y + 1;
+        _rightContainer.AddStaticChild(lidRight);
+
+        _pupilPosLeft = _pupilLeft.GetPosition();
+        _pupilPosLeftDest = _pupilLeft.GetPosition();
+        _pupilPosRight = _pupilRight.GetPosition();
+        _pupilPosRightDest = _pupilRight.GetPosition();
+    }
+
+
+    public void Update(float time)
+    {
+        if (_blinking)
+        {
+            _blinkProgress += time * 6.0f;
+            // C_curve takes the eye to closed and back in one blink of about 1/6 s.
+            _leftContainer.scaleY = 1.0f - NMMath.C_curve(NMMath.EaseOutSine(_blinkProgress));
+            _rightContainer.scaleY = _leftContainer.scaleY;
+            if (_blinkProgress >= 1.0f)
+            {
+                _blinking = false;
+                _nextBlinkTime = NMRandom.Range(1.5f, 4.0f);
+            }
+        }
+        else
+        {
+            // The blink countdown runs on Core.monsterTime while the blink itself runs on the
+            // passed time, so the wait between blinks follows the monster's own clock.
+            _nextBlinkTime = _nextBlinkTime - Core.monsterTime;
+            if (_nextBlinkTime <= 0.0f)
+            {
+                SoundPlayer.instance.PlaySound("Blink");
+                _blinkProgress = 0.0f;
+                _blinking = true;
+            }
+        }
+
+        _pupilLeft.x = NMMath.Merge(_pupilLeft.x, _pupilPosLeftDest.x, 50.0f * time);
+        _pupilLeft.y = NMMath.Merge(_pupilLeft.y, _pupilPosLeftDest.y, 50.0f * time);
+
+        _pupilRight.x = NMMath.Merge(_pupilRight.x, _pupilPosRightDest.x, 50.0f * time);
+        _pupilRight.y = NMMath.Merge(_pupilRight.y, _pupilPosRightDest.y, 50.0f * time);
+
+        _lookTimer = _lookTimer - time;
+        // A new look is only possible once the timer is below -5: at least 5 s of idle after the
+        // last look ends. Each frame it then has a 10% chance.
+        if (_lookTimer < -5.0f && NMRandom.Int(1000) < 100)
+        {
+            // The y value is kept within -1 to 0. Both pupils share one angle, so they look the
+            // same way; the vertical reach is smaller than the horizontal.
+            Vector2 direction = new Vector2(NMRandom.Range(-1.0f, 1.0f), NMRandom.Range(-1.0f, 0.0f));
+            var lookAngle = direction.GetAngle();
+            lookAngle = -NMMath.DegreesToRadians(lookAngle);
+
+            float lookRangeX = _eyeLeft.width * 0.12f;
+            float lookRangeY = _eyeLeft.width * 0.08f;
+
+            _pupilPosLeftDest.x = _pupilPosLeft.x + Mathf.Cos(lookAngle) * lookRangeX;
+            _pupilPosLeftDest.y = _pupilPosLeft.y + Mathf.Sin(lookAngle) * lookRangeY;
+
+            _pupilPosRightDest.x = _pupilPosRight.x + Mathf.Cos(lookAngle) * lookRangeX;
+            _pupilPosRightDest.y = _pupilPosRight.y + Mathf.Sin(lookAngle) * lookRangeY;
+
+            _lookTimer = NMRandom.Range(0.5f, 1.0f);
+        }
+        // A look holds for 0.5 to 1 s, then the pupils drift back to rest.
+        if (_lookTimer < 0.0f)
+        {
+            _pupilPosLeftDest = _pupilPosLeft;
+            _pupilPosRightDest = _pupilPosRight;
+        }
+    }
+
+    /// <summary>
+    /// Sets the look timer to 0, so looks stay blocked for the next 5 s. A blink in progress is cut
+    /// short with the eyes fully open.
+    /// </summary>
+    public void ResetEyes()
+    {
+        _lookTimer = 0;
+
+        if (_blinking)
+        {
+            _blinking = false;
+            _blinkProgress = 1.0f;
+            _leftContainer.scaleY = 1.0f - NMMath.C_curve(NMMath.EaseOutSine(_blinkProgress));
+            _rightContainer.scaleY = _leftContainer.scaleY;
+            _nextBlinkTime = NMRandom.Range(3.0f, 5.0f);
+        }
+    }
+}
+
+
+public class JawTop : FSpacer
+{
+    public JawTop(float width) : base(FSpacerType.Vertical, false)
+    {
+        //Manually add children in order to a) Add the background behind YES even if not part of the spacer, b) avoid topSpacing between children
+        float topHeight = Futile.screen.halfHeight - Core.monsterMouthY;
+
+        FSprite topSprite = new FSprite("Menu_Monsters/Jaw_Top");
+        topSprite.scale = width / topSprite.width;
+
+        FSprite backageImg = new FSprite("Blank");
+        backageImg.color = RXColor.GetColorFromHex(0xA3DB30);
+        backageImg.width = topSprite.width;
+        backageImg.height = topHeight - topSprite.height + 10;
+        AddChild(backageImg);
+
+        AddChild(topSprite);
+
+        UpdatePositions();
+
+        // The spots are added after the layout as a static child placed at the fill's position, so
+        // they do not change how the spacer stacks its children.
+        FSprite spots = new FSprite("Menu_Monsters/Jaw_Top_Spots");
+        spots.anchorX = 0.0f;
+        spots.anchorY = 0.0f;
+        spots.x = 0;
+        spots.y = backageImg.y;
+        AddStaticChild(spots);
+    }
+}
+
+public class DropLick : GravitySprite
+{
+    public DropLick() : base("Menu_Monsters/Drop")
+    {
+        gravity = 1000;
+    }
+
+    public override void Update()
+    {
+        base.Update();
+        // The drop is turned to point along its flight direction, with 90 subtracted because of
+        // the angle the sprite is drawn at.
+        rotation = new Vector2(_xSpeed, _ySpeed).GetAngle() - 90;
+    }
+}
