@@ -1,0 +1,32 @@
+// Stand-in for the ads SDK: banner ads and their show options; showing and hiding log.
+using UnityEngine;
+
+namespace Heyzap
+{
+	public class HZBannerShowOptions
+	{
+		public string Position;
+	}
+
+	public class HZBannerAd
+	{
+		public delegate void AdDisplayListener(string state, string tag);
+
+		private static AdDisplayListener _listener;
+
+		public static void SetDisplayListener(AdDisplayListener listener)
+		{
+			_listener = listener;
+		}
+
+		public static void ShowWithOptions(HZBannerShowOptions showOptions)
+		{
+			Debug.Log("[HZBannerAd] Show at " + showOptions.Position);
+		}
+
+		public static void Hide()
+		{
+			Debug.Log("[HZBannerAd] Hide");
+		}
+	}
+}
