@@ -94,7 +94,9 @@ public class Scene
 		{
 			return;
 		}
-		if (depth > 1)
+		// Plain containers only group their children: their children are printed at their depth.
+		bool grouping = node.GetType() == typeof(FContainer) || node is FStage;
+		if (!grouping)
 		{
 			Vector2 position = node.LocalToGlobal(Vector2.zero);
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}{1} ({2:0},{3:0}){4}", new string(' ', depth * 2), node.GetType().Name, position.x, position.y, Describe(node)));
@@ -104,7 +106,7 @@ public class Scene
 		{
 			for (int i = 0; i < container.GetChildCount(); i++)
 			{
-				PrintNode(container.GetChildAt(i), depth + 1, output);
+				PrintNode(container.GetChildAt(i), grouping ? depth : depth + 1, output);
 			}
 		}
 	}

@@ -1,6 +1,38 @@
 using UnityEngine;
 using System;
 
+public enum ButtonExtraTypes
+{
+    WatchVideo,
+    VideoReward,
+    Unlock,
+    ShareWithReward,
+    RemoveAds,
+    FreeGift,
+    NextFreeGift,
+    Rate,
+    Facebook,
+    ToGo
+}
+
+public enum ButtonExtraStates
+{
+    Closed,
+    DelayForOpen,
+    Opening,
+    Open,
+    DelayForClose,
+    Closing
+}
+
+public enum BlinkTypes
+{
+    Waggle,
+    OnOff,
+    ColorShift,
+    Bounce
+}
+
 /// <summary>
 /// Animated full-width banner button. It starts hidden; Open and Close drive a state machine that
 /// Update must be called every frame to advance.

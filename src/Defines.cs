@@ -12,6 +12,7 @@ public class Defines
     
     public static float SCORE_PER_CELL = 2;
     public static float CELLS_PER_LEVEL = 50f;
+    public static float CELL_SIZE = 64f;
     
     // BUTTONS
     public static int buttonFontSize = 220;

@@ -1,5 +1,24 @@
 using UnityEngine;
 
+public enum DialogStates
+{
+	Idle,
+	Opening,
+	Closing
+}
+
+public enum DialogAnimations
+{
+	None,
+	Instant,
+	SlideDown,
+	SlideUp,
+	SlideLeft,
+	SlideRight,
+	GrowShrink,
+	GrowShrinkAlpha
+}
+
 /// <summary>
 /// Base popup. Subclasses build content with StartContent, AddHeader and EndContent, then call Show
 /// and Hide; HandleUpdate drives the animation.
@@ -7,6 +26,8 @@ using UnityEngine;
 public class Dialog : FContainer
 {
 	public delegate void DialogEventHandler(Dialog dialog);
+
+	public enum DialogModes { FixedSize, Scrolling }
 
     public event DialogEventHandler DialogOpened;
     public event DialogEventHandler DialogClosed;

@@ -228,7 +228,7 @@ public class DialogStats : DialogMmmFingers2 {
 	public override void HandleUpdate() {
 		if (_sharing) {
 			SocialManager.instance.Update(Core.time);
-			if (SocialManager.instance.state == SocialResultState.Idle) {
+			if (SocialManager.instance.state == SocialManagerStates.Idle) {
 				// Back to normal state, show button again
 				_sharing = false;
 				Go.to (_buttonInfo, 0.2f, new TweenConfig().floatProp("alpha", 1));

@@ -2,6 +2,21 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum DialogUnlockModes
+{
+	Trail,
+	Gift
+}
+
+public enum DialogUnlockStates
+{
+	Idle,
+	Waiting,
+	Shake,
+	Unbox,
+	Done
+}
+
 /// <summary>
 /// Gift box reveal. It shows either a trail (free, or bought with diamonds) or a diamond gift that
 /// an ad can double. The state runs Waiting (paid trail only), then Idle, Shake, Unbox and Done.

@@ -10,7 +10,7 @@ public class DialogYesNo : DialogMmmFingers2 {
 	private NMButton _buttonNo;
 	private NMButton _buttonYes;
 
-	public DialogYesNo(string headerText, string text, string yes, string no) : base("DialogYesNo") {
+	public DialogYesNo(string headerText, string text, string yes, string no = null) : base("DialogYesNo") {
 		StartContent();
 
 		AddHeader(headerText);

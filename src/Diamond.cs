@@ -2,6 +2,12 @@ using UnityEngine;
 using JalneRen;
 using System.Collections.Generic;
 
+public enum DiamondStates
+{
+	Idle,
+	Done
+}
+
 /// <summary>
 /// Collectible. A touch collects it once and never counts as a hit.
 /// </summary>

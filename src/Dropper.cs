@@ -4,6 +4,13 @@ using UnityEngine;
 
 using JalneRen;
 
+public enum DropStates
+{
+    Idle,
+    Waking,
+    Dropping
+}
+
 /// <summary>
 /// Sleeps on its path with drifting Zs, wakes when the finger passes beneath it, shakes briefly,
 /// then falls off the path.

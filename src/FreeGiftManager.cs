@@ -2,6 +2,14 @@ using System;
 using JsonFx.Json;
 using UnityEngine;
 
+public enum FreeGiftStates
+{
+	Initial,
+	Waiting,
+	ReadyForOpening,
+	ShowGift
+}
+
 /// <summary>
 /// Singleton for the timed free diamond gift. It is saved as JSON under the "FreeGift" key.
 /// </summary>

@@ -855,7 +855,7 @@ public class Game : FContainer
 		{
 			Gizmo gizmo = Core.activeGizmos[i];
 			gizmo.Update();
-			if (((gizmo.gizmoType == GizmoTypes.Monster)
+			if (((gizmo.gizmoType == GizmoTypes.ContraptionEnd)
 				|| (gizmo.gizmoType == GizmoTypes.LevelEnd)
 				|| (gizmo.gizmoType == GizmoTypes.ScoreMarker))
 				&& gizmo.y < Core.bottomVisibleY

@@ -1,6 +1,35 @@
 using UnityEngine;
 using JalneRen;
 
+public enum GizmoTypes
+{
+    Path,
+    Block,
+    Saw,
+    Blade,
+    Follower,
+    Dropper,
+    Grower,
+    Blowfish,
+    Stretch,
+    Diamond,
+    ModifierFloat,
+    ModifierMovePoint,
+    ContraptionEnd,
+    LevelEnd,
+    ScoreMarker
+}
+
+public enum GizmoRotationTypes
+{
+    Fixed,
+    Normal,
+    Phased,
+    Leveled,
+    Path,
+    Wiggle
+}
+
 /// <summary>
 /// Base for anything placed on a Path: rotation mode, animation phase and position offset, reused
 /// through Reset after pooling.

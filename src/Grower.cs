@@ -1,6 +1,14 @@
 using UnityEngine;
 using JalneRen;
 
+public enum GrowStates
+{
+	Idle,
+	Growing,
+	Pause,
+	Shrinking
+}
+
 /// <summary>
 /// Monster whose head sits at _positionOffset along the parent path, with a drawn tail and pooled
 /// teeth covering the stretch of path behind it. A lower offset means a longer monster.

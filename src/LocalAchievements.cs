@@ -3,6 +3,35 @@ using System;
 using System.Collections.Generic;
 using JsonFx.Json;
 
+public enum Achievements
+{
+	MmmFingers2_5_games,
+	MmmFingers2_Bronze_start,
+	MmmFingers2_Bronze_100,
+	MmmFingers2_Silver_start,
+	MmmFingers2_Silver_100,
+	MmmFingers2_Gold_start,
+	MmmFingers2_Gold_100,
+	MmmFingers2_Diamond_start,
+	MmmFingers2_Diamond_100,
+	MmmFingers2_Hundred_bites,
+	MmmFingers2_Shiny_dozen,
+	MmmFingers2_Gold_set,
+	MmmFingers2_Triple_diamond,
+	MmmFingers2_Straight,
+	MmmFingers2_Pro,
+	MmmFingers2_Master,
+	MmmFingers2_100_diamonds,
+	MmmFingers2_1000_diamonds,
+	MmmFingers2_10000_diamonds,
+	MmmFingers2_Trails,
+	MmmFingers2_Easy_challenges,
+	MmmFingers2_Hard_challenges,
+	MmmFingers2_Speed_challenges,
+	MmmFingers2_7_day_streak,
+	MmmFingers2_Two_fifty_k
+}
+
 
 /// <summary>
 /// Keeps the achievement list and its lookup by id on the device, saved under one key, and turns

@@ -1,5 +1,14 @@
 using UnityEngine;
 
+public enum MedalStates
+{
+	Idle,
+	Delay,
+	Dropping,
+	Shake,
+	Done
+}
+
 /// <summary>
 /// Medal of one rank with optional progress wipe, percentage label, banner and award animation.
 /// </summary>
@@ -38,7 +47,7 @@ public class Medal : FSpacer {
 	private float _bannerShowTime;
 	private float _bannerDelay;
 
-	public Medal(int rank, int rankState, bool clickable) : base(FSpacerType.Vertical, false) {
+	public Medal(int rank, int rankState, bool clickable = false) : base(FSpacerType.Vertical, false) {
 		_rank = rank;
 		
 		string medalName = "Medal_";

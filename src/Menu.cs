@@ -2,6 +2,14 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum MenuStates
+{
+    Closed,
+    Opening,
+    Open,
+    Closing
+}
+
 /// <summary>
 /// Singleton main-menu layer: a side button bar that slides in and out, a column of extra reward
 /// buttons, and a "touch and hold" label that tracks the monster's layout every frame.

@@ -114,7 +114,7 @@ public class MessageBar : FContainer
         return _messageQueue.Count;
     }
 
-    public void AddMessageToQueue(string header, string text, string badgeElement, float badgeScale, float time = 3.0f)
+    public void AddMessageToQueue(string header, string text, string badgeElement, float badgeScale = 1.0f, float time = 3.0f)
     {
         Message newMessage = _messagePool.GetObject();
         newMessage.messageType = MessageTypes.Message;

@@ -274,3 +274,275 @@ public class DropLick : GravitySprite
         rotation = new Vector2(_xSpeed, _ySpeed).GetAngle() - 90;
     }
 }
+
+public enum MonsterStates
+{
+    Closed,
+    Opening,
+    Open,
+    Closing
+}
+
+/// <summary>
+/// The big menu monster: its head (top jaw, eyes, logo) and chin (bottom jaw) meet at
+/// Core.monsterMouthY and fill the screen while closed, and move apart off screen when a game
+/// starts. The menu and score board read their positions from it every frame.
+/// </summary>
+public class Monster : FContainer
+{
+    private static Monster _instance;
+
+    // Screen y values of the menu parts, already including the current jaw positions.
+    public float tapToContinueY;
+    public float extraButtonY;
+    public float logoBottomY;
+    // How far the top jaw is above its closed position.
+    public float jawsOffset;
+
+    private MonsterStates _state;
+    private float _progress;
+
+    private FContainer _head;
+    private FContainer _chin;
+    private JawTop _jawTop;
+    private JawBottom _jawBottom;
+    private MonsterEyes _eyes;
+    private FSprite _logo;
+
+    private FContainer _dropContainer;
+    private System.Collections.Generic.List<Drop> _drops = new System.Collections.Generic.List<Drop>();
+    private float _nextDropTime;
+
+    private float _headOpenY;
+    private float _chinOpenY;
+    private float _headY;
+    private float _chinY;
+    private float _headStartY;
+    private float _chinStartY;
+    private float _breathProgress;
+
+    private float _logoProgress;
+    private float _logoProgressDest;
+
+    private float _tapToContinueBaseY;
+    private float _extraButtonBaseY;
+
+    public static Monster instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new Monster();
+            }
+            return _instance;
+        }
+    }
+
+    private Monster()
+    {
+        float width = Futile.screen.width;
+        float mouthY = Core.monsterMouthY;
+
+        _head = new FContainer();
+        AddChild(_head);
+
+        _jawTop = new JawTop(width);
+        _jawTop.y = mouthY + _jawTop.height * 0.5f;
+        _head.AddChild(_jawTop);
+
+        float headHeight = Futile.screen.halfHeight - mouthY;
+        float chinHeight = mouthY + Futile.screen.halfHeight;
+
+        _eyes = new MonsterEyes();
+        _eyes.y = mouthY + headHeight * 0.55f;
+        _head.AddChild(_eyes);
+
+        _logo = new FSprite("Logo");
+        _logo.y = Futile.screen.halfHeight - Defines.GUI_SPACING * 4.0f - _logo.height * 0.5f;
+        logoBottomY = _logo.y - _logo.height * 0.5f;
+        _head.AddChild(_logo);
+
+        _chin = new FContainer();
+        AddChild(_chin);
+
+        _jawBottom = new JawBottom(width);
+        _jawBottom.y = mouthY - _jawBottom.height * 0.5f;
+        _chin.AddChild(_jawBottom);
+
+        _dropContainer = new FContainer();
+        AddChild(_dropContainer);
+
+        // The extra buttons sit between the eyes and the mouth, the tap label in the middle of the
+        // bottom jaw.
+        _extraButtonBaseY = mouthY + headHeight * 0.25f;
+        _tapToContinueBaseY = mouthY - chinHeight * 0.5f;
+
+        // Open means both jaws are fully off screen, with room for the teeth.
+        _headOpenY = headHeight + Defines.GUI_SPACING * 10.0f;
+        _chinOpenY = -(chinHeight + Defines.GUI_SPACING * 10.0f);
+
+        _nextDropTime = NMRandom.Range(1.0f, 3.0f);
+
+        HideLogo(true);
+        SetJaws(0.0f, 0.0f);
+        _state = MonsterStates.Closed;
+    }
+
+    public MonsterStates state
+    {
+        get
+        {
+            return _state;
+        }
+    }
+
+    public void Open()
+    {
+        _headStartY = _headY;
+        _chinStartY = _chinY;
+        _progress = 0.0f;
+        _state = MonsterStates.Opening;
+    }
+
+    public void Close(bool instant)
+    {
+        HideLogo(true);
+
+        if (instant)
+        {
+            SetJaws(0.0f, 0.0f);
+            _state = MonsterStates.Closed;
+        }
+        else
+        {
+            // The jaws come back in from off screen.
+            SetJaws(_headOpenY, _chinOpenY);
+            _progress = 0.0f;
+            _state = MonsterStates.Closing;
+        }
+    }
+
+    public void ShowLogo()
+    {
+        _logoProgressDest = 1.0f;
+    }
+
+    /// <summary>
+    /// Pose for the share screenshot: the logo at once and the eyes open and looking ahead.
+    /// </summary>
+    public void PrepSharing()
+    {
+        _logoProgressDest = 1.0f;
+        _logoProgress = 1.0f;
+        _logo.scale = 1.0f;
+        _eyes.ResetEyes();
+    }
+
+    public void StopSharing()
+    {
+        HideLogo(false);
+    }
+
+    private void HideLogo(bool instant)
+    {
+        _logoProgressDest = 0.0f;
+        if (instant)
+        {
+            _logoProgress = 0.0f;
+            _logo.scale = 0.0f;
+        }
+    }
+
+    private void SetJaws(float headY, float chinY)
+    {
+        _headY = headY;
+        _chinY = chinY;
+        _head.y = headY;
+        _chin.y = chinY;
+
+        jawsOffset = headY;
+        extraButtonY = _extraButtonBaseY + headY;
+        tapToContinueY = _tapToContinueBaseY + chinY;
+    }
+
+    public void Update(float time)
+    {
+        switch (_state)
+        {
+            case MonsterStates.Opening:
+                // Half a second; the jaws pull together a little before they fly apart.
+                _progress += time * 2.0f;
+                SetJaws(NMMath.Lerp_clamp_ease(_headStartY, _headOpenY, _progress, EaseMethods.easeMethodInBack),
+                        NMMath.Lerp_clamp_ease(_chinStartY, _chinOpenY, _progress, EaseMethods.easeMethodInBack));
+                if (_progress >= 1.0f)
+                {
+                    _state = MonsterStates.Open;
+                }
+                break;
+
+            case MonsterStates.Closing:
+                // The jaws snap shut with a bounce, then the monster licks its lips.
+                _progress += time * 2.0f;
+                SetJaws(NMMath.Lerp_clamp_ease(_headOpenY, 0.0f, _progress, EaseMethods.easeMethodOutBounce),
+                        NMMath.Lerp_clamp_ease(_chinOpenY, 0.0f, _progress, EaseMethods.easeMethodOutBounce));
+                if (_progress >= 1.0f)
+                {
+                    SetJaws(0.0f, 0.0f);
+                    _breathProgress = 0.0f;
+                    _jawBottom.Lick();
+                    _state = MonsterStates.Closed;
+                }
+                break;
+
+            case MonsterStates.Closed:
+                // Slow breathing: the mouth opens a few units every three seconds.
+                _breathProgress += time;
+                float breath = (1.0f - Mathf.Cos(_breathProgress * Mathf.PI * 2.0f / 3.0f)) * 0.5f;
+                SetJaws(breath * 6.0f, -breath * 3.0f);
+
+                // Drool drips from the top teeth now and then.
+                _nextDropTime -= time;
+                if (_nextDropTime <= 0.0f)
+                {
+                    _nextDropTime = NMRandom.Range(1.0f, 4.0f);
+                    SpawnDrop();
+                }
+                break;
+        }
+
+        _logoProgress = NMMath.Merge(_logoProgress, _logoProgressDest, time * 3.0f);
+        _logo.scale = NMMath.Lerp_clamp_ease(0.0f, 1.0f, _logoProgress, EaseMethods.easeMethodOutBack);
+
+        _eyes.Update(time);
+        _jawBottom.Update(time);
+
+        foreach (Drop drop in _drops)
+        {
+            if (!drop.obsolete)
+            {
+                drop.Update(time);
+            }
+        }
+    }
+
+    private void SpawnDrop()
+    {
+        Drop drop = null;
+        foreach (Drop d in _drops)
+        {
+            if (d.obsolete)
+            {
+                drop = d;
+                break;
+            }
+        }
+        if (drop == null)
+        {
+            drop = new Drop(NMRandom.Range(0.5f, 1.0f));
+            _drops.Add(drop);
+            _dropContainer.AddChild(drop);
+        }
+        drop.Reset(NMRandom.Range(-Futile.screen.halfWidth * 0.8f, Futile.screen.halfWidth * 0.8f), Core.monsterMouthY + _headY);
+    }
+}

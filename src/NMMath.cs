@@ -1,5 +1,38 @@
 using UnityEngine;
 
+public enum EaseMethods
+{
+	easeMethodLinear,
+	easeMethodFixed,
+	easeMethodInQuad,
+	easeMethodOutQuad,
+	easeMethodInOutQuad,
+	easeMethodInCubic,
+	easeMethodOutCubic,
+	easeMethodInOutCubic,
+	easeMethodInQuart,
+	easeMethodOutQuart,
+	easeMethodInOutQuart,
+	easeMethodInQuint,
+	easeMethodOutQuint,
+	easeMethodInOutQuint,
+	easeMethodInSine,
+	easeMethodOutSine,
+	easeMethodInOutSine,
+	easeMethodInExpo,
+	easeMethodOutExpo,
+	easeMethodInOutExpo,
+	easeMethodInCirc,
+	easeMethodOutCirc,
+	easeMethodInOutCirc,
+	easeMethodInElastic,
+	easeMethodOutElastic,
+	easeMethodInBack,
+	easeMethodOutBack,
+	easeMethodInOutBack,
+	easeMethodOutBounce
+}
+
 /// <summary>
 /// Math helpers for hashing noise, interpolation, easing curves, geometry, colour and wrapping.
 /// </summary>

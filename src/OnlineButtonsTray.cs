@@ -1,5 +1,13 @@
 using UnityEngine;
 
+public enum OnlineButtonsTrayStates
+{
+	Closed,
+	Appearing,
+	Open,
+	Disappearing
+}
+
 /// <summary>
 /// Tray that widens a dark backing and fades in the leaderboard and achievement buttons, then
 /// reverses on close.

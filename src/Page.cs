@@ -1,5 +1,11 @@
 using UnityEngine;
 
+public enum PageTypes
+{
+	LoadingPage,
+	GamePage
+}
+
 /// <summary>
 /// Base screen; subclasses override the empty hooks and may narrow the top and bottom edges.
 /// </summary>

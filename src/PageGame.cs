@@ -1378,7 +1378,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 			case GamePageStates.Sharing:
 				SocialManager.instance.Update(Core.time);
 				
-				if(SocialManager.instance.state == SocialStates.Done)
+				if(SocialManager.instance.state == SocialManagerStates.Done)
 				{
 					_stateMachine.HandleEvent(GamePageEvents.Done);
 				}

@@ -1,5 +1,13 @@
 using UnityEngine;
 
+public enum ScoreBoardStates
+{
+	Hidden,
+	Game,
+	Game_Over,
+	Sharing
+}
+
 public class ScoreBoard : FSpacer
 {
 	public delegate void ScoreBoardEventHandler();
@@ -400,7 +408,7 @@ public class ScoreBoard : FSpacer
 			_medal.AddBanner(Stats.instance.medalsCollected[rank], Stats.instance.DetermineRankState(rank), false);
 			_medal.ShowBanner();
 			_medal.Sparkle();
-			AddChild(_medal);
+			AddStaticChild(_medal);
 			_medal.Show(1.8f);
 			_medal.MoveToFront();
 			// Hides the banner when the record text reaches past the medal's left edge, so they

@@ -3,6 +3,12 @@ using UnityEngine;
 using System.Security.Cryptography;
 using JsonFx.Json;
 
+public enum QualityLevel
+{
+    Low,
+    High
+}
+
 public class SplatterColors {
     public const int Red = 0, Green = 1, Blue = 2, Yellow = 3, Purple = 4, Rainbow = 5, nrOfSplatterColors = 6;
 }

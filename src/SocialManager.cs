@@ -1,6 +1,28 @@
 using UnityEngine;
 using System.IO;
 
+public enum SocialManagerStates
+{
+    Idle,
+    Delay,
+    Waiting_For_Screenshot,
+    Posting,
+    Done
+}
+
+public enum ShareTypes
+{
+    Normal,
+    Rewarded
+}
+
+public enum ShareResult
+{
+    Undefined,
+    Succes,
+    Cancelled
+}
+
 /// <summary>
 /// Base share manager; the singleton always builds the Android subclass.
 /// </summary>
@@ -24,7 +46,7 @@ public class SocialManager : FNode {
         _areSocialFeaturesAvailable = false;
     }
 
-    public virtual void Share(string text, ShareTypes shareType)
+    public virtual void Share(string text, ShareTypes shareType = ShareTypes.Normal)
     {
         _shareType = shareType;
         shareResult = ShareResult.Undefined;
@@ -102,7 +124,7 @@ public class SocialManager_Android : SocialManager
     /// <summary>
     /// Any old screenshot is deleted first, so the wait below finds only the new capture.
     /// </summary>
-    public override void Share(string text, ShareTypes shareType)
+    public override void Share(string text, ShareTypes shareType = ShareTypes.Normal)
     {
         base.Share(text, shareType);
 

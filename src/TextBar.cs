@@ -1,6 +1,15 @@
 using System;
 using UnityEngine;
 
+public enum TextBarStates
+{
+	Waiting,
+	Showing,
+	Idle,
+	Hiding,
+	Done
+}
+
 public class TextBar : FSpacer
 {
 	private FSliceSprite _background;

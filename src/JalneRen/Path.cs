@@ -3,6 +3,24 @@ using UnityEngine;
 
 namespace JalneRen
 {
+    public enum PathTypes
+    {
+        Line,
+        Circle,
+        Wave,
+        Polygon
+    }
+
+    public enum PathMotionTypes
+    {
+        None,
+        Loop,
+        PingPong,
+        ZigZag,
+        Follow,
+        Phased,
+        Beat
+    }
 
     /// <summary>
     /// Gizmo that moves child gizmos along a line, circle, sine wave or polyline/spline, all in

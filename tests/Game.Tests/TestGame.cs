@@ -1,0 +1,116 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game as the host does, in a fresh state: every static of the game and the stand-ins is set back
+// as at a new process start, so a second start on the same data folder is a restart.
+public class TestGame
+{
+	public Scene scene;
+	public string dataPath;
+	public StringWriter log;
+
+	public TestGame(string dataPath = null)
+	{
+		this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Restart();
+	}
+
+	public void Restart()
+	{
+		FrameStepper.Reset();
+		ResetStatics();
+		log = new StringWriter();
+		Console.SetOut(log);
+		scene = new Scene(dataPath);
+	}
+
+	public void Run(string commands)
+	{
+		foreach (string line in commands.Split('\n'))
+		{
+			scene.Run(line, log);
+		}
+	}
+
+	public string Screen()
+	{
+		StringWriter output = new StringWriter();
+		Scene.PrintScreen(output);
+		return output.ToString();
+	}
+
+	// Each static field of the game and the stand-ins as it stood once its type was first set up; collections
+	// with a copy of what they held.
+	static List<KeyValuePair<FieldInfo, object[]>> _statics;
+
+	static void ResetStatics()
+	{
+		if (_statics == null)
+		{
+			_statics = new List<KeyValuePair<FieldInfo, object[]>>();
+			foreach (Assembly assembly in new[] { typeof(MmmFingers2Main).Assembly, typeof(FrameStepper).Assembly })
+			{
+				foreach (Type type in assembly.GetTypes())
+				{
+					if (type.ContainsGenericParameters)
+					{
+						continue;
+					}
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!field.IsLiteral)
+						{
+							object value = field.GetValue(null);
+							object contents = value is ICollection ? new ArrayList((ICollection)value) : null;
+							_statics.Add(new KeyValuePair<FieldInfo, object[]>(field, new[] { value, contents }));
+						}
+					}
+				}
+			}
+			return;
+		}
+		foreach (KeyValuePair<FieldInfo, object[]> entry in _statics)
+		{
+			FieldInfo field = entry.Key;
+			object value = entry.Value[0];
+			if (!field.IsInitOnly && !Equals(field.GetValue(null), value))
+			{
+				field.SetValue(null, value);
+			}
+			ArrayList contents = (ArrayList)entry.Value[1];
+			if (value is Array)
+			{
+				contents.CopyTo((Array)value);
+			}
+			else if (value is IDictionary)
+			{
+				((IDictionary)value).Clear();
+				foreach (DictionaryEntry item in contents)
+				{
+					((IDictionary)value).Add(item.Key, item.Value);
+				}
+			}
+			else if (value is IList)
+			{
+				((IList)value).Clear();
+				foreach (object item in contents)
+				{
+					((IList)value).Add(item);
+				}
+			}
+			else if (contents != null)
+			{
+				value.GetType().GetMethod("Clear").Invoke(value, null);
+			}
+		}
+	}
+}
