@@ -8,10 +8,10 @@ public class DailyChallengeData
     public int record;
 
     /// <summary>
-    /// Packs the date into one number, e.g. 2015-03-07 gives 2015307.
+    /// Packs the date into one number, e.g. 2015-03-07 gives 20150307.
     /// </summary>
     public int GetSeed()
     {
-        return (date.Year * 1000) + (date.Month * 100) + date.Day;
+        return (date.Year * 10000) + (date.Month * 100) + date.Day;
     }
 }

@@ -111,7 +111,7 @@ public class DialogSecretSettings : DialogMmmFingers2
 			{
 	        	// Only the "Yes" button data resets anything; any other close just dismisses the
 	        	// prompt.
-	        	if (_dialog.lastPressedButtonData.Equals("Yes"))
+	        	if ("Yes".Equals(_dialog.lastPressedButtonData))
 				{
 					// Every manager with saved progress or settings is reset, including the saved
 					// language.

@@ -123,6 +123,8 @@ public class DialogSettings : DialogMmmFingers2 {
 			_buttonRemoveAds = CreateButton(TextManager.GetInstance().GetText("REMOVE_ADS"));
 			_buttonRemoveAds.data = "REMOVEADS";
 			_spacerRemoveAds.AddChild(_buttonRemoveAds);
+			_buttonRestore = NMButton.Create("Button_Restore");
+			_spacerRemoveAds.AddChild(_buttonRestore);
 			_spacerRemoveAds.UpdatePositions();
 			spacerButtons.AddChild(_spacerRemoveAds);
 			// This measures the wrapping spacer, not the button, so the spacer's width counts

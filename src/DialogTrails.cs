@@ -173,6 +173,7 @@ public class DialogTrails : DialogMmmFingers2
 		if(selectedTrail != null && selectedTrail.trailId.Equals("Random"))
 		{
 			Settings.instance.randomizeTrail = true; 
+			Settings.instance.Save();
 		}
 		else
 		{

@@ -6,7 +6,6 @@ public enum FreeGiftStates
 {
 	Initial,
 	Waiting,
-	ReadyForOpening,
 	ShowGift
 }
 
@@ -245,19 +244,20 @@ public class FreeGiftManager
 	}
 
 	/// <summary>
-	/// Only Waiting moves on, switching to ReadyForOpening once nextGiftTime has passed. The state
-	/// change is not saved here.
+	/// Initial and Waiting move on to ShowGift once nextGiftTime has passed (at once for Initial).
+	/// The state change is not saved here.
 	/// </summary>
 	public void Update()
 	{
 		switch (state)
 		{
+		case FreeGiftStates.Initial:
 		case FreeGiftStates.Waiting:
 		{
 			double totalSeconds = (nextGiftTime - UnbiasedTime.Instance.Now()).TotalSeconds;
 			if (totalSeconds <= 0.0)
 			{
-				state = FreeGiftStates.ReadyForOpening;
+				state = FreeGiftStates.ShowGift;
 			}
 			break;
 		}

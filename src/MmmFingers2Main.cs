@@ -63,6 +63,7 @@ public class MmmFingers2Main : MonoBehaviour
 
 		solidShader = new FShader("Solid");
 
+		Settings.instance.Load();
 		TextManager.GetInstance();
 		SoundPlayer.instance.Init();
 		AdsManager.instance.Init();
@@ -78,6 +79,9 @@ public class MmmFingers2Main : MonoBehaviour
 	{
 		Core.time = Time.deltaTime;
 		Core.monsterTime = Time.deltaTime;
+		MessageBar.instance.Update(Core.time);
+		// A score load is marked done only when polled.
+		((ScoresAndAchievementsManagerGooglePlay)ScoresAndAchievementsManager.instance).CheckForFinished();
 	}
 
 	/// <summary>

@@ -324,6 +324,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 				// menus and dialogs.
 				DiamondBar.instance.ShowDiamond(10000, 0.5f);
 
+				CheckIfCurrentDailyChallengeIsStillValid(false);
 				if(Core.currentDailyChallange == null)
 				{
 					Core.currentDailyChallange = DailyChallangeMananger.instance.GetTodaysChallengeData();
@@ -1378,7 +1379,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 			case GamePageStates.Sharing:
 				SocialManager.instance.Update(Core.time);
 				
-				if(SocialManager.instance.state == SocialManagerStates.Done)
+				if(SocialManager.instance.state == SocialManagerStates.Idle)
 				{
 					_stateMachine.HandleEvent(GamePageEvents.Done);
 				}

@@ -60,7 +60,8 @@ public class RateManager
 			TextManager.GetInstance().GetText("YES"),
 			TextManager.GetInstance().GetText("LATER"));
 		dialog.Show(DialogAnimations.SlideDown);
-		MmmFingers2Main.stageGui.AddChild(dialog);
+		// On the top stage: the menu, put back on the GUI stage once it opens, stays under the prompt.
+		MmmFingers2Main.stageTransition.AddChild(dialog);
 		dialog.DialogClosed += delegate(Dialog closedDialog)
 		{
 			if ("Yes".Equals(closedDialog.lastPressedButtonData))

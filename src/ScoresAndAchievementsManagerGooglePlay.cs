@@ -441,7 +441,9 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
                         scores.friendScores.Add(score);
                     } else {
                         scores.globalRank = iScore.rank;
-                        scores.globalScores.Add(score);
+                        if (!isSelfScoreData) {
+                            scores.globalScores.Add(score);
+                        }
                     }
                     // Each reply that contains the player adds them again, so localScores can hold
                     // up to three entries per load.

@@ -91,6 +91,6 @@ public class Settings
     public void Reset()
     {
         _instance = new Settings();
-        Save();
+        _instance.Save();
     }
 }

@@ -175,6 +175,7 @@ public class SocialManager_Android : SocialManager
                             Prime31.EtceteraAndroid.shareWithNativeShareIntent(_text, GetLocalizedTitle(), "Share", path);
                         }
 
+                        shareResult = ShareResult.Succes;
                         _state = SocialManagerStates.Done;
                         _progress = 0;
                     }

@@ -6,6 +6,9 @@ public class UnbiasedTime : MonoBehaviour
 {
 	private static UnbiasedTime _instance;
 
+	// Added to the machine's clock; only tests set it, to play on another day.
+	public static TimeSpan offset;
+
 	public static UnbiasedTime Instance
 	{
 		get
@@ -21,11 +24,11 @@ public class UnbiasedTime : MonoBehaviour
 	// Universal time, so waits measured with it are not moved by time zone or daylight saving changes.
 	public DateTime Now()
 	{
-		return DateTime.UtcNow;
+		return DateTime.UtcNow + offset;
 	}
 
 	public DateTime NowLocal()
 	{
-		return DateTime.Now;
+		return DateTime.Now + offset;
 	}
 }
