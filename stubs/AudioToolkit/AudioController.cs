@@ -1,4 +1,4 @@
-// Stand-in for the audio toolkit: plays log the sound's name; music switch and category volumes are kept.
+// Stand-in for the audio toolkit: plays and volume changes log the sound's name; the music switch is kept.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,7 +6,6 @@ public class AudioController : MonoBehaviour
 {
 	private static Dictionary<string, AudioItem> _items = new Dictionary<string, AudioItem>();
 	private static Dictionary<string, AudioObject> _objects = new Dictionary<string, AudioObject>();
-	private static Dictionary<string, float> _categoryVolumes = new Dictionary<string, float>();
 	private static bool _musicEnabled = true;
 	private static string _music;
 
@@ -85,21 +84,9 @@ public class AudioController : MonoBehaviour
 		}
 	}
 
-	public static bool IsMusicEnabled()
-	{
-		return _musicEnabled;
-	}
-
 	public static void SetCategoryVolume(string name, float volume)
 	{
 		Debug.Log("[AudioController] SetCategoryVolume " + name + " " + volume);
-		_categoryVolumes[name] = volume;
-	}
-
-	public static float GetCategoryVolume(string name)
-	{
-		float volume;
-		return _categoryVolumes.TryGetValue(name, out volume) ? volume : 1f;
 	}
 
 	// Every name has an item with one variation, made on first request.

@@ -4,12 +4,6 @@ using UnityEngine;
 
 public class FAtlas
 {
-	public string name;
-
-	public FAtlas(string name)
-	{
-		this.name = name;
-	}
 }
 
 public class FAtlasElement
@@ -28,7 +22,7 @@ public class FAtlasManager
 {
 	public const float ELEMENT_SIZE = 64f;
 
-	private FAtlas _placeholderAtlas = new FAtlas("Placeholder");
+	private FAtlas _placeholderAtlas = new FAtlas();
 	private Dictionary<string, FAtlas> _atlases = new Dictionary<string, FAtlas>();
 	private Dictionary<string, FAtlasElement> _elements = new Dictionary<string, FAtlasElement>();
 	private Dictionary<string, FFont> _fonts = new Dictionary<string, FFont>();
@@ -38,7 +32,7 @@ public class FAtlasManager
 		FAtlas atlas;
 		if (!_atlases.TryGetValue(atlasPath, out atlas))
 		{
-			atlas = new FAtlas(atlasPath);
+			atlas = new FAtlas();
 			_atlases[atlasPath] = atlas;
 		}
 		return atlas;
@@ -46,7 +40,7 @@ public class FAtlasManager
 
 	public void LoadFont(string name, string elementName, string configPath, float offsetX, float offsetY)
 	{
-		_fonts[name] = new FFont(name, GetElementWithName(elementName));
+		_fonts[name] = new FFont(GetElementWithName(elementName));
 	}
 
 	public bool DoesContainElementWithName(string elementName)
@@ -75,7 +69,7 @@ public class FAtlasManager
 		FFont font;
 		if (!_fonts.TryGetValue(fontName, out font))
 		{
-			font = new FFont(fontName, GetElementWithName(fontName));
+			font = new FFont(GetElementWithName(fontName));
 			_fonts[fontName] = font;
 		}
 		return font;

@@ -12,7 +12,6 @@ public class FButton : FContainer, FSingleTouchableInterface
 	protected FSprite _sprite;
 	protected FLabel _label;
 	protected bool _isTouchDown = false;
-	protected bool _isEnabled = true;
 
 	// How far outside hitRect a finger may go and still count as on the button (moves and release).
 	public float expansionAmount = 10;
@@ -48,7 +47,6 @@ public class FButton : FContainer, FSingleTouchableInterface
 
 	public bool HandleSingleTouchBegan(FTouch touch)
 	{
-		if (!_isEnabled) return false;
 		if (!hitRect.Contains(GlobalToLocal(touch.position))) return false;
 
 		SetTouchDown(true);
@@ -84,16 +82,6 @@ public class FButton : FContainer, FSingleTouchableInterface
 	{
 		_isTouchDown = isTouchDown;
 		if (_hasColors) _sprite.color = isTouchDown ? _downColor : _upColor;
-	}
-
-	public bool isEnabled
-	{
-		get { return _isEnabled; }
-		set
-		{
-			_isEnabled = value;
-			if (!value) SetTouchDown(false);
-		}
 	}
 
 	public FSprite sprite

@@ -3,15 +3,13 @@ using UnityEngine;
 
 public class FFacetType
 {
-	public static FFacetType Quad = new FFacetType("Quad", 4);
-	public static FFacetType Triangle = new FFacetType("Triangle", 3);
+	public static FFacetType Quad = new FFacetType(4);
+	public static FFacetType Triangle = new FFacetType(3);
 
-	public string name;
 	public int vertsPerFacet;
 
-	public FFacetType(string name, int vertsPerFacet)
+	public FFacetType(int vertsPerFacet)
 	{
-		this.name = name;
 		this.vertsPerFacet = vertsPerFacet;
 	}
 }
@@ -39,7 +37,6 @@ public class FFacetRenderLayer
 public class FFacetNode : FNode
 {
 	protected FFacetType _facetType;
-	protected FAtlas _atlas;
 	protected FShader _shader = FShader.Basic;
 	protected int _firstFacetIndex = -1;
 	protected int _numberOfFacetsNeeded = 0;
@@ -52,7 +49,6 @@ public class FFacetNode : FNode
 	protected void Init(FFacetType facetType, FAtlas atlas, int numberOfFacetsNeeded)
 	{
 		_facetType = facetType;
-		_atlas = atlas;
 		_numberOfFacetsNeeded = numberOfFacetsNeeded;
 	}
 

@@ -5,15 +5,8 @@ public class FGameObjectNode : FNode
 {
 	protected GameObject _gameObject;
 	protected bool _shouldLinkPosition;
-	protected bool _shouldLinkRotation;
-	protected bool _shouldLinkScale;
 
 	public bool shouldDestroyOnRemoveFromStage = true;
-
-	public FGameObjectNode(GameObject gameObject, bool shouldLinkPosition, bool shouldLinkRotation, bool shouldLinkScale)
-	{
-		Init(gameObject, shouldLinkPosition, shouldLinkRotation, shouldLinkScale);
-	}
 
 	protected FGameObjectNode()
 	{
@@ -23,8 +16,6 @@ public class FGameObjectNode : FNode
 	{
 		_gameObject = gameObject;
 		_shouldLinkPosition = shouldLinkPosition;
-		_shouldLinkRotation = shouldLinkRotation;
-		_shouldLinkScale = shouldLinkScale;
 		UpdateGameObject();
 	}
 
@@ -48,24 +39,17 @@ public class FGameObjectNode : FNode
 		UpdateGameObject();
 	}
 
-	// Copies the node's global position, rotation and scale to the GameObject's transform, as linked.
+	// Copies the node's global position to the GameObject's transform, if linked.
 	protected void UpdateGameObject()
 	{
 		if (_gameObject == null) return;
 		FMatrix matrix = GetMatrixToRoot(true);
 		Transform transform = _gameObject.transform;
 		if (_shouldLinkPosition) transform.position = new Vector3(matrix.tx, matrix.ty, transform.position.z);
-		if (_shouldLinkRotation) transform.localEulerAngles = new Vector3(0, 0, matrix.GetRotation() * Mathf.Rad2Deg);
-		if (_shouldLinkScale) transform.localScale = new Vector3(Mathf.Sqrt(matrix.a * matrix.a + matrix.b * matrix.b), Mathf.Sqrt(matrix.c * matrix.c + matrix.d * matrix.d), 1);
 	}
 
 	public GameObject gameObject
 	{
 		get { return _gameObject; }
-		set
-		{
-			_gameObject = value;
-			UpdateGameObject();
-		}
 	}
 }

@@ -8,15 +8,11 @@ public class FTextParams
 
 public class FCharInfo
 {
-	public int charID;
-	public float width;
 	public float height;
 }
 
 public class FLetterQuad
 {
-	public FCharInfo charInfo;
-	public Rect rect;
 }
 
 public class FLetterQuadLine
@@ -31,12 +27,10 @@ public class FFont
 	public const float GLYPH_WIDTH = 32f;
 	public const float LINE_HEIGHT = 64f;
 
-	public string name;
 	protected FAtlasElement _element;
 
-	public FFont(string name, FAtlasElement element)
+	public FFont(FAtlasElement element)
 	{
-		this.name = name;
 		_element = element;
 	}
 
@@ -49,8 +43,6 @@ public class FFont
 	{
 		if (char.IsControl(character)) return null;
 		FCharInfo charInfo = new FCharInfo();
-		charInfo.charID = character;
-		charInfo.width = GLYPH_WIDTH;
 		charInfo.height = LINE_HEIGHT;
 		return charInfo;
 	}
@@ -73,10 +65,7 @@ public class FFont
 			{
 				FCharInfo charInfo = GetElementForChar(character);
 				if (charInfo == null) continue;
-				FLetterQuad quad = new FLetterQuad();
-				quad.charInfo = charInfo;
-				quad.rect = new Rect(quads.Count * glyphWidth, lineTop - lineHeight, glyphWidth, lineHeight);
-				quads.Add(quad);
+				quads.Add(new FLetterQuad());
 			}
 			FLetterQuadLine line = new FLetterQuadLine();
 			line.quads = quads.ToArray();
@@ -95,7 +84,7 @@ public class FDynamicFont : FFont
 	public Font dynamicFont;
 	public List<FLabel> labels = new List<FLabel>();
 
-	public FDynamicFont(string name, Font dynamicFont) : base(name, Futile.whiteElement)
+	public FDynamicFont(string name, Font dynamicFont) : base(Futile.whiteElement)
 	{
 		this.dynamicFont = dynamicFont;
 		dynamicsFonts[name] = this;

@@ -6,10 +6,7 @@ public class FShader
 	public static FShader AdditiveColor = new FShader("AdditiveColor");
 	public static FShader SolidColored = new FShader("SolidColored");
 
-	public string name;
-
 	public FShader(string name)
 	{
-		this.name = name;
 	}
 }

@@ -1,5 +1,4 @@
 // Stands in for Futile's sprites (FSprite, FSliceSprite, FSubSprite, FRadialWipeSprite, FDrawingSprite): sizes, anchors and colour, never drawn.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class FSprite : FFacetElementNode
@@ -8,7 +7,6 @@ public class FSprite : FFacetElementNode
 	protected float _anchorY = 0.5f;
 	protected Color _color = Futile.white;
 	protected Rect _textureRect;
-	protected Rect _localRect;
 
 	protected FSprite()
 	{
@@ -39,17 +37,11 @@ public class FSprite : FFacetElementNode
 	{
 		Vector2 size = GetLocalSize();
 		_textureRect = new Rect(-_anchorX * size.x, -_anchorY * size.y, size.x, size.y);
-		_localRect = _textureRect;
 	}
 
 	public Rect textureRect
 	{
 		get { return _textureRect; }
-	}
-
-	public Rect localRect
-	{
-		get { return _localRect; }
 	}
 
 	public Color color
@@ -89,10 +81,6 @@ public class FSliceSprite : FSprite
 {
 	private float _width;
 	private float _height;
-	private float _insetTop;
-	private float _insetRight;
-	private float _insetBottom;
-	private float _insetLeft;
 
 	public FSliceSprite(string elementName, float width, float height, float insetTop, float insetRight, float insetBottom, float insetLeft)
 		: this(Futile.atlasManager.GetElementWithName(elementName), width, height, insetTop, insetRight, insetBottom, insetLeft)
@@ -103,10 +91,6 @@ public class FSliceSprite : FSprite
 	{
 		_width = width;
 		_height = height;
-		_insetTop = insetTop;
-		_insetRight = insetRight;
-		_insetBottom = insetBottom;
-		_insetLeft = insetLeft;
 		Init(FFacetType.Quad, element, 9);
 		UpdateLocalVertices();
 	}
@@ -147,51 +131,34 @@ public class FSubSprite : FSprite
 	}
 }
 
-// Shows a pie slice of its element: percentage (0 to 1) of a full turn from baseAngle.
+// A pie slice of its element; nothing is drawn, so the slice is not kept.
 public class FRadialWipeSprite : FSprite
 {
-	private bool _isClockwise;
-	private float _baseAngle;
-	private float _percentage;
-
 	public FRadialWipeSprite(string elementName, bool isClockwise, float baseAngle, float percentage) : base(elementName)
 	{
-		_isClockwise = isClockwise;
-		_baseAngle = baseAngle;
-		_percentage = Mathf.Clamp01(percentage);
 	}
 }
 
-// Keeps the lines drawn with MoveTo/LineTo in its own space.
+// Nothing is drawn, so the lines drawn with MoveTo/LineTo are not kept.
 public class FDrawingSprite : FSprite
 {
-	private float _lineThickness = 1;
-	private List<Vector2[]> _lines = new List<Vector2[]>();
-	private Vector2 _penPosition;
-
 	public FDrawingSprite(string elementName) : base(elementName)
 	{
 	}
 
 	public void SetLineThickness(float thickness)
 	{
-		_lineThickness = thickness;
 	}
 
 	public void MoveTo(Vector2 point)
 	{
-		_penPosition = point;
 	}
 
 	public void LineTo(Vector2 point)
 	{
-		_lines.Add(new Vector2[] { _penPosition, point });
-		_penPosition = point;
 	}
 
 	public void Reset()
 	{
-		_lines.Clear();
-		_penPosition = Vector2.zero;
 	}
 }

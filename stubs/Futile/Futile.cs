@@ -48,13 +48,6 @@ public class Futile : MonoBehaviour
 		stageToAdd.HandleAddedToStage();
 	}
 
-	public void RemoveStage(FStage stageToRemove)
-	{
-		_stages.Remove(stageToRemove);
-		areDepthsDirty = true;
-		stageToRemove.HandleRemovedFromStage();
-	}
-
 	public Camera camera
 	{
 		get { return _camera; }

@@ -1,5 +1,4 @@
 // Stands in for Futile's RX utilities (RXColor, RXColorExtensions, RXMath, RXRectExtensions, RXUtils, RXScroller, RXGoKitExtensions).
-using System;
 using UnityEngine;
 
 // Imported by the game but unused; a namespace needs a type to exist.

@@ -1,5 +1,4 @@
 // Stand-in for the GoKit tween library: a tween that moves named float properties or fields of its target.
-using System;
 using System.Reflection;
 
 public class GoTween : AbstractGoTween

@@ -12,11 +12,9 @@ namespace Heyzap
 	{
 		public delegate void AdDisplayListener(string state, string tag);
 
-		private static AdDisplayListener _listener;
-
+		// Banners report nothing.
 		public static void SetDisplayListener(AdDisplayListener listener)
 		{
-			_listener = listener;
 		}
 
 		public static void ShowWithOptions(HZBannerShowOptions showOptions)

@@ -3,17 +3,17 @@ using System.IO;
 
 namespace UnityEngine
 {
+	// The device languages the game has texts for, and one it has none for.
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+		Dutch, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, ChineseSimplified,
+		ChineseTraditional, Unknown
 	}
 
 	public static class Application
 	{
 		public static string persistentDataPath { get; set; } = Path.GetFullPath("save");
+		// The device's language: English unless a test sets another.
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static bool isEditor { get { return false; } }
 
@@ -29,11 +29,6 @@ namespace UnityEngine
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, new byte[0]);
 			Debug.Log("[Application] CaptureScreenshot " + path);
-		}
-
-		public static void Quit()
-		{
-			Debug.Log("[Application] Quit");
 		}
 	}
 }

@@ -8,19 +8,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return _gameObject; } }
 
 		public Transform transform { get { return _gameObject.transform; } }
-
-		public T GetComponent<T>()
-		{
-			return _gameObject.GetComponent<T>();
-		}
 	}
 
 	// No parenting: position and localPosition are the same.
 	public class Transform : Component
 	{
 		public Vector3 localPosition { get; set; }
-		public Vector3 localScale { get; set; } = Vector3.one;
-		public Vector3 localEulerAngles { get; set; }
 
 		public Vector3 position { get { return localPosition; } set { localPosition = value; } }
 	}

@@ -14,10 +14,5 @@ namespace UnityEngine
 		{
 			Console.WriteLine("Warning: " + message);
 		}
-
-		public static void LogError(object message)
-		{
-			Console.WriteLine("Error: " + message);
-		}
 	}
 }

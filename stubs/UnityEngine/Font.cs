@@ -3,17 +3,13 @@ namespace UnityEngine
 {
 	public enum FontStyle
 	{
-		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic
+		Normal
 	}
 
 	public enum TextAlignment
 	{
 		Left,
-		Center,
-		Right
+		Center
 	}
 
 	public sealed class Font : Object

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal List<Component> _components = new List<Component>();
-		private bool _active = true;
 
 		public GameObject(string name)
 		{
@@ -16,18 +15,9 @@ namespace UnityEngine
 			FrameStepper.gameObjects.Add(this);
 		}
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public Transform transform { get { return (Transform)_components[0]; } }
 
-		public bool activeSelf { get { return _active; } }
-
-		public void SetActive(bool value)
-		{
-			_active = value;
-		}
+		public bool activeSelf { get { return true; } }
 
 		public T AddComponent<T>() where T : Component
 		{

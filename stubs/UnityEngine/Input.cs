@@ -22,9 +22,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -64,19 +62,7 @@ namespace UnityEngine
 			_keyEvents.Enqueue(key);
 		}
 
-		public static int touchCount { get { return _touching ? 1 : 0; } }
-
 		public static Touch[] touches { get { return _touching ? new Touch[] { _touch } : new Touch[0]; } }
-
-		public static Touch GetTouch(int index)
-		{
-			return touches[index];
-		}
-
-		public static bool GetKeyDown(KeyCode key)
-		{
-			return _key == key && key != KeyCode.None;
-		}
 
 		public static bool GetKeyUp(KeyCode key)
 		{
@@ -90,7 +76,6 @@ namespace UnityEngine
 			{
 				_touching = false;
 			}
-			_touch.deltaPosition = Vector2.zero;
 			_touch.phase = TouchPhase.Stationary;
 			if (_touchEvents.Count == 0)
 			{
@@ -100,11 +85,10 @@ namespace UnityEngine
 			if (e.kind == EventKind.Began)
 			{
 				_touching = true;
-				_touch = new Touch { fingerId = 0, position = e.position, phase = TouchPhase.Began, tapCount = 1 };
+				_touch = new Touch { fingerId = 0, position = e.position, phase = TouchPhase.Began };
 			}
 			else if (e.kind == EventKind.Moved)
 			{
-				_touch.deltaPosition = e.position - _touch.position;
 				_touch.position = e.position;
 				_touch.phase = TouchPhase.Moved;
 			}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour, Coroutine and WaitForSeconds.
+// Stand-in for Unity's MonoBehaviour and Coroutine.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -47,17 +47,6 @@ namespace UnityEngine
 			coroutine.Resume();
 			return coroutine;
 		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine coroutine in FrameStepper.coroutines)
-			{
-				if (coroutine._owner == this)
-				{
-					coroutine._done = true;
-				}
-			}
-		}
 	}
 
 	public sealed class Coroutine
@@ -68,7 +57,6 @@ namespace UnityEngine
 		private IEnumerator _routine;
 		private int _lastFrame;
 		private object _waitFor;
-		private double _resumeAt;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -84,10 +72,6 @@ namespace UnityEngine
 				if (Time.frameCount <= _lastFrame)
 				{
 					return false;
-				}
-				if (_waitFor is WaitForSeconds)
-				{
-					return Time._time + 1e-5 >= _resumeAt;
 				}
 				if (_waitFor is Coroutine)
 				{
@@ -115,24 +99,10 @@ namespace UnityEngine
 			}
 			_lastFrame = Time.frameCount;
 			_waitFor = _routine.Current;
-			if (_waitFor is WaitForSeconds)
-			{
-				_resumeAt = Time._time + ((WaitForSeconds)_waitFor)._seconds;
-			}
 			if (_waitFor is Coroutine)
 			{
 				((Coroutine)_waitFor)._waiter = this;
 			}
-		}
-	}
-
-	public sealed class WaitForSeconds
-	{
-		internal float _seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			_seconds = seconds;
 		}
 	}
 }

@@ -56,11 +56,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return !IsNull(o);
-		}
-
 		public override bool Equals(object other)
 		{
 			return ReferenceEquals(this, other) || (other == null && _destroyed);
@@ -69,11 +64,6 @@ namespace UnityEngine
 		public override int GetHashCode()
 		{
 			return base.GetHashCode();
-		}
-
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
 		}
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 		private class Data
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 
@@ -45,12 +44,6 @@ namespace UnityEngine
 			return data.ints.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			float value;
-			return data.floats.TryGetValue(key, out value) ? value : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			string value;
@@ -64,13 +57,6 @@ namespace UnityEngine
 			Write();
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			DeleteFrom(key);
-			data.floats[key] = value;
-			Write();
-		}
-
 		public static void SetString(string key, string value)
 		{
 			DeleteFrom(key);
@@ -80,19 +66,12 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			return data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key);
+			return data.ints.ContainsKey(key) || data.strings.ContainsKey(key);
 		}
 
 		public static void DeleteKey(string key)
 		{
 			DeleteFrom(key);
-			Write();
-		}
-
-		public static void DeleteAll()
-		{
-			_data = new Data();
-			_loadedPath = Application.persistentDataPath;
 			Write();
 		}
 
@@ -104,7 +83,6 @@ namespace UnityEngine
 		private static void DeleteFrom(string key)
 		{
 			data.ints.Remove(key);
-			data.floats.Remove(key);
 			data.strings.Remove(key);
 		}
 	}

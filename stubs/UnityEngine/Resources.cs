@@ -33,10 +33,5 @@ namespace UnityEngine
 			Object obj = Load(path);
 			return systemTypeInstance.IsInstanceOfType(obj) ? obj : null;
 		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path) as T;
-		}
 	}
 }

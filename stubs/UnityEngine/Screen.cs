@@ -5,6 +5,5 @@ namespace UnityEngine
 	{
 		public static int width = 640;
 		public static int height = 1136;
-		public static float dpi = 326f;
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 				}
 				return _active;
 			}
-			set { _active = value; }
 		}
 
 		public static ILocalUser localUser { get { return Active.localUser; } }

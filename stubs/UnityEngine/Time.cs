@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float time { get { return (float)_time; } }
 		public static float timeSinceLevelLoad { get { return (float)_time; } }
-		public static float realtimeSinceStartup { get { return (float)_time; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static int frameCount { get; private set; }
 

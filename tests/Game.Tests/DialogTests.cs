@@ -48,7 +48,7 @@ public class DialogTests
 		game.Restart();
 		OpenFromBar(game, "Button_Settings");
 		Assert.Contains("[AudioController] Music off, not playing Menu", game.log.ToString());
-		Assert.Equal(0f, AudioController.GetCategoryVolume("Sound FXs"));
+		Assert.Contains("[AudioController] SetCategoryVolume Sound FXs 0", game.log.ToString());
 		string screen = game.Screen();
 		Assert.Contains("Button_Sound_Off", screen);
 		Assert.Contains("Button_Music_Off", screen);

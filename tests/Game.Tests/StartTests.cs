@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -12,5 +13,20 @@ public class StartTests
 		Assert.Contains("Button_Settings", screen);
 		Assert.Contains("DiamondBar", screen);
 		Assert.Equal(MenuStates.Open, Menu.instance.menuState);
-}
+	}
+
+	[Fact]
+	public void TheDevicesLanguageIsShownWhenTheGameHasItsTextsElseEnglish()
+	{
+		TestGame game = new TestGame();
+		game.beforeStart = () => Application.systemLanguage = SystemLanguage.German;
+		game.Restart();
+		game.Run("wait 3");
+		Assert.Contains("\"ZUM SPIELEN BERÜHREN UND HALTEN\"", game.Screen());
+
+		game.beforeStart = () => Application.systemLanguage = SystemLanguage.Unknown;
+		game.Restart();
+		game.Run("wait 3");
+		Assert.Contains("\"TOUCH AND HOLD TO PLAY\"", game.Screen());
+	}
 }

@@ -16,6 +16,8 @@ public class TestGame
 	public Scene scene;
 	public string dataPath;
 	public StringWriter log;
+	// Runs after the statics are set back and before the scene starts: sets up the device.
+	public Action beforeStart;
 
 	public TestGame(string dataPath = null)
 	{
@@ -29,6 +31,10 @@ public class TestGame
 		ResetStatics();
 		log = new StringWriter();
 		Console.SetOut(log);
+		if (beforeStart != null)
+		{
+			beforeStart();
+		}
 		scene = new Scene(dataPath);
 	}
 
