@@ -1,6 +1,5 @@
 // The host example: starts the scene with a data folder and runs the commands read from standard input.
 using System;
-using System.IO;
 
 public static class Program
 {

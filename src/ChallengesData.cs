@@ -32,7 +32,7 @@ public class ChallengesData
 	/// </summary>
 	public const int UNLOCK_PRICE = 50;
 
-	public List<ChallengeSet> challengeSets = new List<ChallengeSet>();
+	public List<ChallengeSet> challengeSets;
 
 	public ChallengesData()
 	{

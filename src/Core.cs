@@ -25,7 +25,7 @@ public static class Core
 	public static float gameHalfWidth;
 	public static float gameHalfHeight;
 	public static float gameLoopWidth;
-	public static int cellsWide = 10;
+	public static int cellsWide;
 	public static int cellsHigh;
 
 	public static float monsterMouthY;
@@ -153,26 +153,10 @@ public static class Core
 	}
 
 	/// <summary>
-	/// Each weekday has its own daily challenge leaderboard.
+	/// Each weekday has its own daily challenge leaderboard; they are in DayOfWeek order, Sunday first.
 	/// </summary>
 	public static Leaderboards FindLeaderboardForDate(DateTime date)
 	{
-		switch (date.DayOfWeek)
-		{
-			case DayOfWeek.Monday:
-				return Leaderboards.Monday;
-			case DayOfWeek.Tuesday:
-				return Leaderboards.Tuesday;
-			case DayOfWeek.Wednesday:
-				return Leaderboards.Wednesday;
-			case DayOfWeek.Thursday:
-				return Leaderboards.Thursday;
-			case DayOfWeek.Friday:
-				return Leaderboards.Friday;
-			case DayOfWeek.Saturday:
-				return Leaderboards.Saturday;
-			default:
-				return Leaderboards.Sunday;
-		}
+		return Leaderboards.Sunday + (int)date.DayOfWeek;
 	}
 }

@@ -36,10 +36,6 @@ public class DailyChallangeMananger
 	public int dailyChallengesStreak;
 	public int dailyChallengesStreakRecord;
 
-	public DailyChallangeMananger()
-	{
-	}
-
 	/// <summary>
 	/// Replaces the singleton with the saved copy; missing or unreadable data starts empty.
 	/// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A hand with its shadow, shown over the game for recordings. Its origin is the fingertip, so the
 /// game puts it at the touch point and turns and fades it there.

@@ -191,11 +191,7 @@ public class DialogChallenges : DialogMmmFingers2
 
 	public override void HandleRemovedFromStage()
 	{
-		_buttonClose.SignalRelease -= HandleButtonRelease;
-		foreach (ChallengeEntry entry in _entries)
-		{
-			entry.button.SignalRelease -= HandleChallengeRelease;
-		}
+		UnhookButtons();
 
 		base.HandleRemovedFromStage();
 	}

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Credits: a header, then for each credit a role line and a name line, and the web address at
 /// the end. Opened from the settings dialog, which removes it once it is closed.

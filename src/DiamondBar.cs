@@ -30,7 +30,7 @@ public class DiamondBar : FContainer
 
 	private List<DiamondDummy> _flyingDummies = new List<DiamondDummy>();
 	private List<DiamondDummy> _arrivedDummies = new List<DiamondDummy>();
-	private List<DiamondDummy> _dummyPool = new List<DiamondDummy>();
+	private ObjectPool<DiamondDummy> _dummyPool = new ObjectPool<DiamondDummy>(() => new DiamondDummy());
 
 	public static DiamondBar instance
 	{
@@ -119,16 +119,7 @@ public class DiamondBar : FContainer
 		float screenX = worldPos.x * Core.gameScale;
 		float screenY = worldPos.y * Core.gameScale + Core.offset.y * Core.gameScaleInv;
 
-		DiamondDummy dummy;
-		if (_dummyPool.Count > 0)
-		{
-			dummy = _dummyPool[_dummyPool.Count - 1];
-			_dummyPool.RemoveAt(_dummyPool.Count - 1);
-		}
-		else
-		{
-			dummy = new DiamondDummy();
-		}
+		DiamondDummy dummy = _dummyPool.GetObject();
 		dummy.Reset(screenX, screenY, diamond.GetShadowRotation());
 		MmmFingers2Main.stageTransition.AddChild(dummy);
 		_flyingDummies.Add(dummy);
@@ -212,7 +203,7 @@ public class DiamondBar : FContainer
 			{
 				_arrivedDummies.RemoveAt(i);
 				dummy.RemoveFromContainer();
-				_dummyPool.Add(dummy);
+				_dummyPool.PutObject(dummy);
 			}
 		}
 
@@ -225,7 +216,7 @@ public class DiamondBar : FContainer
 		{
 			// A short swell of the icon for every diamond that lands.
 			_bumpProgress = Mathf.Min(_bumpProgress + dt * 6.0f, 1.0f);
-			_icon.scale = 0.35f * (1.0f + Mathf.Sin(_bumpProgress * Mathf.PI) * 0.4f);
+			_icon.scale = 0.35f * (1.0f + NMMath.C_curve(_bumpProgress) * 0.4f);
 		}
 	}
 }

@@ -23,9 +23,11 @@ public class FSpacer : FContainer
 	public float marginBottom;
 	public float marginLeft;
 
+	// Set by UpdatePositions from the children and margins; a caller may set them to claim another size.
+	public float width;
+	public float height;
+
 	private FSpacerType _type;
-	private float _width;
-	private float _height;
 	private List<FNode> _spacedNodes = new List<FNode>();
 
 	public FSpacer(FSpacerType type, bool autoUpdate = true)
@@ -88,10 +90,10 @@ public class FSpacer : FContainer
 
 		if (_type == FSpacerType.Horizontal)
 		{
-			_width = marginLeft + length + marginRight;
-			_height = marginTop + crossSize + marginBottom;
+			width = marginLeft + length + marginRight;
+			height = marginTop + crossSize + marginBottom;
 
-			float left = -_width * 0.5f + marginLeft;
+			float left = -width * 0.5f + marginLeft;
 			for (int i = 0; i < _spacedNodes.Count; i++)
 			{
 				FNode node = _spacedNodes[i];
@@ -103,10 +105,10 @@ public class FSpacer : FContainer
 		}
 		else
 		{
-			_width = marginLeft + crossSize + marginRight;
-			_height = marginTop + length + marginBottom;
+			width = marginLeft + crossSize + marginRight;
+			height = marginTop + length + marginBottom;
 
-			float top = _height * 0.5f - marginTop;
+			float top = height * 0.5f - marginTop;
 			for (int i = 0; i < _spacedNodes.Count; i++)
 			{
 				FNode node = _spacedNodes[i];
@@ -158,26 +160,10 @@ public class FSpacer : FContainer
 	}
 
 	/// <summary>
-	/// Set by UpdatePositions from the children and margins; a caller may set it to claim another
-	/// size.
-	/// </summary>
-	public float width
-	{
-		get { return _width; }
-		set { _width = value; }
-	}
-
-	public float height
-	{
-		get { return _height; }
-		set { _height = value; }
-	}
-
-	/// <summary>
-	/// The spacer's area in its own space, centred on 0,0.
+	/// The spacer's size as a rect with its corner at 0,0; callers shift their points by half the size.
 	/// </summary>
 	public Rect bounds
 	{
-		get { return new Rect(0f, 0f, _width, _height); }
+		get { return new Rect(0f, 0f, width, height); }
 	}
 }

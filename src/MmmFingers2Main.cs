@@ -40,7 +40,9 @@ public class MmmFingers2Main : MonoBehaviour
 		futileParams.origin = new Vector2(0.5f, 0.5f);
 		gameObject.AddComponent<Futile>().Init(futileParams);
 
+		// Ten cells of Defines.CELL_SIZE fill the screen's width.
 		Core.cellsWide = 10;
+
 		Defines.CLIPPED_GUI_WIDTH = Futile.screen.width - Defines.GUI_SPACING * 8.0f;
 
 		stageBackground = new FStage("Background");

@@ -304,7 +304,6 @@ public class Monster : FContainer
 
     private FContainer _head;
     private FContainer _chin;
-    private JawTop _jawTop;
     private JawBottom _jawBottom;
     private MonsterEyes _eyes;
     private FSprite _logo;
@@ -347,9 +346,9 @@ public class Monster : FContainer
         _head = new FContainer();
         AddChild(_head);
 
-        _jawTop = new JawTop(width);
-        _jawTop.y = mouthY + _jawTop.height * 0.5f;
-        _head.AddChild(_jawTop);
+        JawTop jawTop = new JawTop(width);
+        jawTop.y = mouthY + jawTop.height * 0.5f;
+        _head.AddChild(jawTop);
 
         float headHeight = Futile.screen.halfHeight - mouthY;
         float chinHeight = mouthY + Futile.screen.halfHeight;

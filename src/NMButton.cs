@@ -7,11 +7,7 @@ using UnityEngine;
 /// </summary>
 public class NMButton : FButtonScale
 {
-	public NMButton(string upElementName) : base(upElementName)
-	{
-	}
-
-	private NMButton(string upElementName, float innerPadding) : base(upElementName, innerPadding)
+	public NMButton(string upElementName, float innerPadding = 10.0f) : base(upElementName, innerPadding)
 	{
 	}
 
@@ -24,27 +20,21 @@ public class NMButton : FButtonScale
 	{
 		NMButton button = new NMButton(elementName, innerPadding);
 		button.scaleOnPress = scaleOnPress;
-
-		FSpacer content = new FSpacer(FSpacerType.Horizontal, false);
-		NMLabel label = new NMLabel(font, text, fontSize);
-		label.color = color;
-		content.AddChild(label);
-		content.UpdatePositions();
-		label.x += textOffset.x;
-		label.y += textOffset.y;
-
-		button.SetContent(content);
+		button.SetContent(CreateContent(font, fontSize, color, text, null, textOffset, Vector2.zero, 0.0f));
 		return button;
+	}
+
+	public static NMButton CreateWithLabelAndBadge(string elementName, Font font, int fontSize, Color color, string text, string badgeElementName, Vector2 textOffset, Vector2 badgeOffset, float spacing = 0)
+	{
+		return CreateWithContent(elementName, CreateContent(font, fontSize, color, text, badgeElementName, textOffset, badgeOffset, spacing));
 	}
 
 	/// <summary>
 	/// A badge sprite left of the text (none when badgeElementName is null), spacing apart, the
 	/// pair centred on the button.
 	/// </summary>
-	public static NMButton CreateWithLabelAndBadge(string elementName, Font font, int fontSize, Color color, string text, string badgeElementName, Vector2 textOffset, Vector2 badgeOffset, float spacing = 0)
+	private static FSpacer CreateContent(Font font, int fontSize, Color color, string text, string badgeElementName, Vector2 textOffset, Vector2 badgeOffset, float spacing)
 	{
-		NMButton button = new NMButton(elementName);
-
 		FSpacer content = new FSpacer(FSpacerType.Horizontal, false);
 		content.spacing = spacing;
 		FSprite badge = null;
@@ -65,9 +55,7 @@ public class NMButton : FButtonScale
 			badge.x += badgeOffset.x;
 			badge.y += badgeOffset.y;
 		}
-
-		button.SetContent(content);
-		return button;
+		return content;
 	}
 
 	/// <summary>

@@ -14,17 +14,17 @@ public class NMLabel : FGameObjectNode
 	// Each character advances half a line height.
 	private const float ADVANCE_PER_LINE_HEIGHT = 0.5f;
 
-	private Font _font;
-	private string _text;
+	public string text;
+	public Color color = Color.white;
+	// Distance between lines, in line heights.
+	public float lineSpacing = 1.0f;
+	public TextAlignment textAlignment = TextAlignment.Center;
+
 	private int _fontSize;
-	private Color _color = Color.white;
-	private float _lineSpacing = 1.0f;
-	private TextAlignment _textAlignment = TextAlignment.Center;
 
 	public NMLabel(Font font, string text, int fontSize)
 	{
-		_font = font;
-		_text = text;
+		this.text = text;
 		_fontSize = fontSize;
 
 		Init(new GameObject("NMLabel"), true, true, true);
@@ -37,33 +37,6 @@ public class NMLabel : FGameObjectNode
 	{
 	}
 
-	public string text
-	{
-		get { return _text; }
-		set { _text = value; }
-	}
-
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	/// <summary>
-	/// Distance between lines, in line heights.
-	/// </summary>
-	public float lineSpacing
-	{
-		get { return _lineSpacing; }
-		set { _lineSpacing = value; }
-	}
-
-	public TextAlignment textAlignment
-	{
-		get { return _textAlignment; }
-		set { _textAlignment = value; }
-	}
-
 	/// <summary>
 	/// The width of the longest line, with the scale.
 	/// </summary>
@@ -72,7 +45,7 @@ public class NMLabel : FGameObjectNode
 		get
 		{
 			float maxWidth = 0.0f;
-			foreach (string line in _text.Split('\n'))
+			foreach (string line in text.Split('\n'))
 			{
 				maxWidth = Mathf.Max(maxWidth, MeasureLine(line));
 			}
@@ -87,8 +60,8 @@ public class NMLabel : FGameObjectNode
 	{
 		get
 		{
-			int lineCount = _text.Split('\n').Length;
-			return LineHeight() * (1.0f + (lineCount - 1) * _lineSpacing) * scaleY;
+			int lineCount = text.Split('\n').Length;
+			return LineHeight() * (1.0f + (lineCount - 1) * lineSpacing) * scaleY;
 		}
 	}
 
@@ -100,7 +73,7 @@ public class NMLabel : FGameObjectNode
 	public void FitToWidth(float maxWidth, int maxLines = -1)
 	{
 		List<string> lines = new List<string>();
-		foreach (string paragraph in _text.Split('\n'))
+		foreach (string paragraph in text.Split('\n'))
 		{
 			string line = string.Empty;
 			foreach (string word in paragraph.Split(' '))
@@ -119,7 +92,7 @@ public class NMLabel : FGameObjectNode
 			}
 			lines.Add(line);
 		}
-		_text = string.Join("\n", lines.ToArray());
+		text = string.Join("\n", lines.ToArray());
 	}
 
 	/// <summary>
@@ -130,7 +103,7 @@ public class NMLabel : FGameObjectNode
 	{
 		StringBuilder result = new StringBuilder();
 		int lineLength = 0;
-		foreach (char character in _text)
+		foreach (char character in text)
 		{
 			if (character == '\n')
 			{
@@ -147,7 +120,7 @@ public class NMLabel : FGameObjectNode
 			}
 			result.Append(character);
 		}
-		_text = result.ToString();
+		text = result.ToString();
 	}
 
 	/// <summary>
@@ -160,13 +133,13 @@ public class NMLabel : FGameObjectNode
 			return;
 		}
 
-		string fullText = _text;
+		string fullText = text;
 		int length = fullText.Length;
 		while (length > 0 && MeasureLine(fullText.Substring(0, length) + "...") > maxWidth)
 		{
 			length--;
 		}
-		_text = fullText.Substring(0, length) + "...";
+		text = fullText.Substring(0, length) + "...";
 	}
 
 	private float LineHeight()

@@ -11,11 +11,7 @@ public class ObjectPool<T>
 	private Func<T> _factory;
 	private Stack<T> _free = new Stack<T>();
 
-	public ObjectPool(Func<T> factory) : this(factory, 0)
-	{
-	}
-
-	public ObjectPool(Func<T> factory, int initialSize)
+	public ObjectPool(Func<T> factory, int initialSize = 0)
 	{
 		_factory = factory;
 		for (int i = 0; i < initialSize; i++)

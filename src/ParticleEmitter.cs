@@ -340,7 +340,7 @@ public class ParticleEmitter
 		Color color;
 		if (colorTypes == ColorTypes.HSL)
 		{
-			color = HslToColor(Mathf.Repeat(particle.hue + particle.hueSpeed * particle.age, 1.0f), particle.saturation, particle.lumination);
+			color = RXColor.ColorFromHSL(particle.hue + particle.hueSpeed * particle.age, particle.saturation, particle.lumination);
 		}
 		else
 		{
@@ -368,40 +368,5 @@ public class ParticleEmitter
 			Mathf.Clamp01(color.g + variance.g * NMRandom.Neg()),
 			Mathf.Clamp01(color.b + variance.b * NMRandom.Neg()),
 			Mathf.Clamp01(color.a + variance.a * NMRandom.Neg()));
-	}
-
-	/// <summary>
-	/// Hue, saturation and lightness from 0 to 1, at full alpha.
-	/// </summary>
-	private static Color HslToColor(float hue, float saturation, float lightness)
-	{
-		float q = lightness < 0.5f ? lightness * (1.0f + saturation) : lightness + saturation - lightness * saturation;
-		float p = 2.0f * lightness - q;
-		return new Color(HueToChannel(p, q, hue + 1.0f / 3.0f), HueToChannel(p, q, hue), HueToChannel(p, q, hue - 1.0f / 3.0f), 1.0f);
-	}
-
-	private static float HueToChannel(float p, float q, float t)
-	{
-		if (t < 0.0f)
-		{
-			t += 1.0f;
-		}
-		if (t > 1.0f)
-		{
-			t -= 1.0f;
-		}
-		if (t < 1.0f / 6.0f)
-		{
-			return p + (q - p) * 6.0f * t;
-		}
-		if (t < 0.5f)
-		{
-			return q;
-		}
-		if (t < 2.0f / 3.0f)
-		{
-			return p + (q - p) * (2.0f / 3.0f - t) * 6.0f;
-		}
-		return p;
 	}
 }

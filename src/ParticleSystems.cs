@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// A small particle engine drawn with Futile sprites: at most maxEmitters emitters at a time,

@@ -24,7 +24,7 @@ public class TrailManager
 	private const string _diamondTrailId = "Diamond";
 
 	private Dictionary<string, Trail> _trails = new Dictionary<string, Trail>();
-	private List<Trail> _diamondTrails = new List<Trail>();
+	private ObjectPool<Trail> _diamondTrails = new ObjectPool<Trail>(CreateDiamondTrail);
 
 	/// <summary>
 	/// The finger trail for this trail id, cleared and snapped to the finger. The caller adds it to
@@ -49,23 +49,7 @@ public class TrailManager
 	/// </summary>
 	public Trail GetDiamondTrail()
 	{
-		Trail trail;
-		if (_diamondTrails.Count > 0)
-		{
-			trail = _diamondTrails[_diamondTrails.Count - 1];
-			_diamondTrails.RemoveAt(_diamondTrails.Count - 1);
-		}
-		else
-		{
-			TrailInfo trailInfo = new TrailInfo();
-			trailInfo.trailId = _diamondTrailId;
-
-			trail = new Trail(trailInfo);
-			trail.shouldDestroyOnRemoveFromStage = false;
-			trail.followTouch = false;
-			trail.ListenForUpdate(trail.Update);
-		}
-
+		Trail trail = _diamondTrails.GetObject();
 		trail.Reset();
 		trail.x = 0.0f;
 		trail.y = 0.0f;
@@ -74,6 +58,18 @@ public class TrailManager
 
 	public void PutDiamondTrail(Trail trail)
 	{
-		_diamondTrails.Add(trail);
+		_diamondTrails.PutObject(trail);
+	}
+
+	private static Trail CreateDiamondTrail()
+	{
+		TrailInfo trailInfo = new TrailInfo();
+		trailInfo.trailId = _diamondTrailId;
+
+		Trail trail = new Trail(trailInfo);
+		trail.shouldDestroyOnRemoveFromStage = false;
+		trail.followTouch = false;
+		trail.ListenForUpdate(trail.Update);
+		return trail;
 	}
 }

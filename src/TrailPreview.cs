@@ -9,8 +9,6 @@ public class TrailPreview : FContainer
 {
 	public const float SIZE = 180.0f;
 
-	private TrailInfo _trailInfo;
-	private FSprite _backdrop;
 	private Trail _trail;
 	private FSprite _random;
 	private FSprite _hand;
@@ -20,14 +18,12 @@ public class TrailPreview : FContainer
 
 	public TrailPreview(TrailInfo trailInfo, bool showLock)
 	{
-		_trailInfo = trailInfo;
-
-		_backdrop = new FSprite("Circle");
-		_backdrop.color = Color.black;
-		_backdrop.alpha = 0.2f;
-		_backdrop.width = SIZE;
-		_backdrop.height = SIZE;
-		AddChild(_backdrop);
+		FSprite backdrop = new FSprite("Circle");
+		backdrop.color = Color.black;
+		backdrop.alpha = 0.2f;
+		backdrop.width = SIZE;
+		backdrop.height = SIZE;
+		AddChild(backdrop);
 
 		if (trailInfo.trailId.Equals("Random"))
 		{
@@ -57,14 +53,8 @@ public class TrailPreview : FContainer
 		// Each preview starts at another point of the path, so neighbours do not move in step.
 		_progress = NMRandom.Float(Mathf.PI * 2.0f);
 		UpdatePath();
-	}
 
-	public TrailInfo trailInfo
-	{
-		get
-		{
-			return _trailInfo;
-		}
+		ListenForUpdate(Update);
 	}
 
 	/// <summary>
@@ -77,18 +67,6 @@ public class TrailPreview : FContainer
 			Go.to(_lock, 0.3f, new TweenConfig().floatProp("scale", 0.0f).setEaseType(EaseType.BackIn).removeWhenComplete());
 			_lock = null;
 		}
-	}
-
-	public override void HandleAddedToStage()
-	{
-		ListenForUpdate(Update);
-		base.HandleAddedToStage();
-	}
-
-	public override void HandleRemovedFromStage()
-	{
-		RemoveListenForUpdate();
-		base.HandleRemovedFromStage();
 	}
 
 	private void UpdatePath()

@@ -17,8 +17,6 @@ public class TrailSelector : FSpacer
 	// Under each trail: its buy button, a label, or null when there is nothing to show.
 	private List<FNode> _infoNodes = new List<FNode>();
 
-	private FContainer _itemContainer;
-
 	private int _selectedIndex;
 	private float _scrollPosition;
 	private float _itemSpacing;
@@ -29,8 +27,8 @@ public class TrailSelector : FSpacer
 	{
 		_trails = TrailData.instance.trails;
 
-		_itemContainer = new FContainer();
-		AddStaticChild(_itemContainer);
+		FContainer itemContainer = new FContainer();
+		AddStaticChild(itemContainer);
 
 		_itemSpacing = Mathf.Max(TrailPreview.SIZE * 1.2f, Defines.CLIPPED_GUI_WIDTH * 0.35f);
 
@@ -38,7 +36,7 @@ public class TrailSelector : FSpacer
 		foreach (TrailInfo trailInfo in _trails)
 		{
 			TrailPreview preview = new TrailPreview(trailInfo, true);
-			_itemContainer.AddChild(preview);
+			itemContainer.AddChild(preview);
 			_previews.Add(preview);
 
 			FNode infoNode = null;
@@ -59,7 +57,7 @@ public class TrailSelector : FSpacer
 					infoHeight = Mathf.Max(infoHeight, label.height);
 					infoNode = label;
 				}
-				_itemContainer.AddChild(infoNode);
+				itemContainer.AddChild(infoNode);
 			}
 			_infoNodes.Add(infoNode);
 		}

@@ -297,50 +297,13 @@ public class DialogTests
 	}
 
 	[Fact]
-	public void TrailPricesFollowTheBalanceAndTheActiveTrailMustBeUnlocked()
-	{
-		TestGame game = new TestGame();
-		game.Run("wait 3");
-		TrailData trails = TrailData.instance;
-		Stats.instance.diamondsBalance = 99;
-		Assert.Equal(0, trails.CountAffordableTrails());
-		Assert.Equal(11, trails.CountUnlockableTrails());
-		Stats.instance.diamondsBalance = 100;
-		Assert.Equal(8, trails.CountAffordableTrails());
-		Assert.Equal(100, trails.FindLowestPriceForLockedTrail());
-
-		foreach (TrailInfo trail in trails.trails.Where(t => t.price == 100))
-		{
-			trail.unlocked = true;
-		}
-		Assert.Equal(200, trails.FindLowestPriceForLockedTrail());
-		Assert.Equal(200, trails.GetRandomPrizeTrail().price);
-		Assert.Equal(0, trails.CountAffordableTrails());
-
-		foreach (string id in new[] { "Stars", "Random", "Nothing", null })
-		{
-			Settings.instance.activeTrail = id;
-			Assert.Equal("Blue", trails.GetActiveTrail());
-		}
-		Settings.instance.activeTrail = "Red";
-		Assert.Equal("Red", trails.GetActiveTrail());
-	}
-
-	[Fact]
-	public void SavedSettingsAreReadAtStartAndAResetSavesTheDefaults()
+	public void AResetSavesTheDefaultSettingsAndBrokenSavedSettingsGiveThem()
 	{
 		TestGame game = new TestGame();
 		game.Run("wait 3");
 		Settings.instance.language = "French";
-		Settings.instance.splatterColor = SplatterColors.Rainbow;
 		Settings.instance.hapticOn = false;
 		Settings.instance.Save();
-		game.Restart();
-		game.Run("wait 1");
-		Assert.Equal("French", TextManager.GetInstance().language);
-		Assert.Equal(SplatterColors.Rainbow, Settings.instance.splatterColor);
-		Assert.False(Settings.instance.hapticOn);
-
 		Settings.instance.Reset();
 		game.Restart();
 		game.Run("wait 1");

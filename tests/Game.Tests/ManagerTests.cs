@@ -160,6 +160,7 @@ public class ManagerTests
 
 		Stats.instance.diamondsBalance = 99;
 		Assert.Equal(0, trails.CountAffordableTrails());
+		Assert.Equal(11, trails.CountUnlockableTrails());
 		Stats.instance.diamondsBalance = 100;
 		Assert.Equal(8, trails.CountAffordableTrails());
 		Stats.instance.diamondsBalance = 300;
@@ -171,6 +172,7 @@ public class ManagerTests
 			trailInfo.unlocked = true;
 		}
 		Assert.Equal(200, trails.FindLowestPriceForLockedTrail());
+		Assert.Equal(200, trails.GetRandomPrizeTrail().price);
 		Assert.Equal(3, trails.CountAffordableTrails());
 		trails.UnlockAllTrails();
 		Assert.Equal(0, trails.FindLowestPriceForLockedTrail());
