@@ -9,7 +9,8 @@ public class RateManager
 {
 	private const string _keyGamesPlayed = "RateManager.gamesPlayed";
 	private const string _keyRated = "RateManager.rated";
-	private const string _rateURL = "https://play.google.com/store/apps/details?id=com.zalmevel.mmmfingers2";
+	// The app's store page: the app id is the products' package name.
+	private static readonly string _rateURL = "https://play.google.com/store/apps/details?id=" + Products.remove_ads.Substring(0, Products.remove_ads.LastIndexOf('.'));
 
 	// Games before the first prompt, and again before the next one after a "later".
 	private const int GAMES_BEFORE_PROMPT = 10;

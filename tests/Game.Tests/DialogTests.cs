@@ -63,7 +63,7 @@ public class DialogTests
 		TestGame game = new TestGame();
 		OpenFromBar(game, "Button_Settings");
 		Press(game, Text("REMOVE_ADS"));
-		Assert.Contains("[StoreManagerAndroid] OnPurchaseFailed com.zalmevel.mmmfingers2.removeads", game.log.ToString());
+		Assert.Contains("[StoreManagerAndroid] OnPurchaseFailed " + Products.remove_ads, game.log.ToString());
 		Press(game, "Button_Restore");
 		Assert.Contains("[StoreManager] RestorePurchases", game.log.ToString());
 		Assert.Equal(StoreRestoreStates.Error, StoreManager.instance.storeRestoreState);

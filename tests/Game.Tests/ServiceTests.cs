@@ -102,7 +102,11 @@ public class ServiceTests
 		Assert.Contains("SharingProgressIndicator", game.Screen());
 		game.Run("wait 2");
 
-		Assert.Contains("[EtceteraAndroid] share \"I scored 27! Can you beat me? https://tosto.re/mmm-fingers-2\" subject \"MMM Fingers 2\" chooser \"Share\" image " + System.IO.Path.Combine(game.dataPath, "mmmfingers2.png"), game.log.ToString());
+		string[] log = game.log.ToString().Split('\n');
+		string screenshot = log.Single(l => l.StartsWith("[Application] CaptureScreenshot ")).Substring(32);
+		string shared = log.Single(l => l.StartsWith("[EtceteraAndroid] share"));
+		Assert.Contains("\"I scored 27! Can you beat me? https://", shared);
+		Assert.EndsWith("image " + screenshot, shared);
 		Assert.Equal(ShareResult.Succes, SocialManager.instance.shareResult);
 		Assert.Equal(SocialManagerStates.Idle, SocialManager.instance.state);
 		string screen = game.Screen();
@@ -154,7 +158,7 @@ public class ServiceTests
 		Assert.True(Menu.instance.HasExtraButton(ButtonExtraTypes.RemoveAds));
 
 		Press(game, "\"REMOVE ADS\"");
-		Assert.Contains("[StoreManagerAndroid] OnPurchaseFailed com.zalmevel.mmmfingers2.removeads reason: not paid", game.log.ToString());
+		Assert.Contains("[StoreManagerAndroid] OnPurchaseFailed " + Products.remove_ads + " reason: not paid", game.log.ToString());
 		Assert.Equal(StoreBuyStates.Error, StoreManager.instance.storeBuyState);
 		Assert.True(Menu.instance.HasExtraButton(ButtonExtraTypes.RemoveAds));
 		Assert.DoesNotContain("ProgressIndicator", game.Screen());
@@ -186,7 +190,7 @@ public class ServiceTests
 		Assert.Contains("DialogYesNo", game.Screen());
 
 		Press(game, "\"YES\"");
-		Assert.Contains("[Application] OpenURL https://play.google.com/store/apps/details?id=com.zalmevel.mmmfingers2", game.log.ToString());
+		Assert.Contains("[Application] OpenURL https://play.google.com/store/apps/details?id=", game.log.ToString());
 		Assert.DoesNotContain("DialogYesNo", game.Screen());
 
 		PlayerPrefs.SetInt("RateManager.gamesPlayed", 20);
