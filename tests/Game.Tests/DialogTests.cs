@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -9,19 +8,11 @@ public class DialogTests
 {
 	const string Round = "wait 3\ndown 0 -300\nwait 4\nup\nwait 5";
 
-	// Presses the node on the screen whose line holds the mark: the first one, or the last (the topmost dialog's).
-	static void Press(TestGame game, string mark, bool last = false, float waitAfter = 1f)
-	{
-		string[] lines = game.Screen().Split('\n').Where(l => l.Contains(mark)).ToArray();
-		Match match = Regex.Match(last ? lines.Last() : lines.First(), @"\((-?\d+),(-?\d+)\)");
-		game.Run("down " + match.Groups[1].Value + " " + match.Groups[2].Value + "\nwait 0.1\nup\nwait " + waitAfter.ToString(CultureInfo.InvariantCulture));
-	}
-
 	static void OpenFromBar(TestGame game, string button)
 	{
 		game.Run("wait 3");
-		Press(game, "Button_Menu", false, 1.5f);
-		Press(game, button);
+		game.Press("Button_Menu", false, 1.5f);
+		game.Press(button);
 	}
 
 	static string Text(string key)
@@ -34,11 +25,11 @@ public class DialogTests
 	{
 		TestGame game = new TestGame();
 		OpenFromBar(game, "Button_Settings");
-		Press(game, "Button_Sound_On");
-		Press(game, "Button_Music_On");
-		Press(game, "Button_Haptic_On");
-		Press(game, "Button_Next_Small");
-		Press(game, "Facebook_Small");
+		game.Press("Button_Sound_On");
+		game.Press("Button_Music_On");
+		game.Press("Button_Haptic_On");
+		game.Press("Button_Next_Small");
+		game.Press("Facebook_Small");
 		Assert.Contains("[AudioController] SetCategoryVolume Sound FXs 0", game.log.ToString());
 		Assert.Contains("[AudioController] EnableMusic False", game.log.ToString());
 		Assert.Contains("[Application] OpenURL https://www.facebook.com/", game.log.ToString());
@@ -62,9 +53,9 @@ public class DialogTests
 	{
 		TestGame game = new TestGame();
 		OpenFromBar(game, "Button_Settings");
-		Press(game, Text("REMOVE_ADS"));
+		game.Press(Text("REMOVE_ADS"));
 		Assert.Contains("[StoreManagerAndroid] OnPurchaseFailed " + Products.remove_ads, game.log.ToString());
-		Press(game, "Button_Restore");
+		game.Press("Button_Restore");
 		Assert.Contains("[StoreManager] RestorePurchases", game.log.ToString());
 		Assert.Equal(StoreRestoreStates.Error, StoreManager.instance.storeRestoreState);
 
@@ -79,15 +70,15 @@ public class DialogTests
 	{
 		TestGame game = new TestGame();
 		OpenFromBar(game, "Button_Settings");
-		Press(game, Text("CREDITS"));
+		game.Press(Text("CREDITS"));
 		Assert.Contains(Text("CREDITS_NAME_1"), game.Screen());
 		game.Run("back\nwait 1");
 		Assert.DoesNotContain("DialogCredits", game.Screen());
 		Assert.Contains("DialogSettings", game.Screen());
 
-		Press(game, Text("LANGUAGE"));
-		Press(game, "\"Deutsch\"");
-		Press(game, "Button_Close", true);
+		game.Press(Text("LANGUAGE"));
+		game.Press("\"Deutsch\"");
+		game.Press("Button_Close", true);
 		string screen = game.Screen();
 		Assert.Equal("German", Settings.instance.language);
 		Assert.NotEqual("\"SETTINGS\"", Text("SETTINGS"));
@@ -107,16 +98,16 @@ public class DialogTests
 		TestGame game = new TestGame();
 		game.Run("wait 3");
 		PlayerPrefs.SetInt("RateManager.rated", 1);
-		Press(game, "Button_Menu", false, 1.5f);
+		game.Press("Button_Menu", false, 1.5f);
 		Match settings = Regex.Match(game.Screen(), @"\((-?\d+),(-?\d+)\) 64x64 Button_Settings");
 		game.Run("down " + settings.Groups[1].Value + " " + settings.Groups[2].Value + "\nwait 10.2\nup\nwait 1");
 		Assert.Contains("DialogSecretSettings", game.Screen());
 
-		Press(game, "\"Trails\"");
-		Press(game, "\"Challenges\"");
-		Press(game, "\"Demo hand\"");
-		Press(game, "\"Screenshots\"");
-		Press(game, "\"HeyZap\"");
+		game.Press("\"Trails\"");
+		game.Press("\"Challenges\"");
+		game.Press("\"Demo hand\"");
+		game.Press("\"Screenshots\"");
+		game.Press("\"HeyZap\"");
 		Assert.Equal(TrailData.instance.GetTrailCount(), TrailData.instance.CountUnlockedTrails());
 		Assert.All(ChallengesData.instance.challengeSets.SelectMany(set => set.challenges), challenge => Assert.True(challenge.unlocked));
 		Assert.True(Core.showDemoHand);
@@ -125,15 +116,15 @@ public class DialogTests
 		Assert.Contains("\"Enabled\"", game.Screen());
 
 		// The reset asks first: the back key answers nothing, yes resets.
-		Press(game, Text("RESET"));
+		game.Press(Text("RESET"));
 		game.Run("back\nwait 1");
 		Assert.Equal(TrailData.instance.GetTrailCount(), TrailData.instance.CountUnlockedTrails());
-		Press(game, Text("RESET"));
-		Press(game, Text("YES"));
+		game.Press(Text("RESET"));
+		game.Press(Text("YES"));
 		Assert.Equal(1, TrailData.instance.CountUnlockedTrails());
 		Assert.False(PlayerPrefs.HasKey("RateManager.rated"));
 
-		Press(game, "Button_Close", true);
+		game.Press("Button_Close", true);
 		Assert.DoesNotContain("DialogSecretSettings", game.Screen());
 		Assert.Equal(MenuStates.Open, Menu.instance.menuState);
 	}
@@ -162,12 +153,12 @@ public class DialogTests
 		Assert.Equal(2, Regex.Matches(graph, @"Medal \(").Count);
 		Assert.Contains("x56 Blank", graph);
 
-		Press(game, "Button_Info");
+		game.Press("Button_Info");
 		Assert.Equal(25, Regex.Matches(game.Screen(), "AchievementView").Count);
 		game.Run("back\nwait 1");
 		Assert.DoesNotContain("DialogAchievements", game.Screen());
 
-		Press(game, Text("SHARE"), false, 3f);
+		game.Press(Text("SHARE"), false, 3f);
 		Assert.Contains("[EtceteraAndroid] share", game.log.ToString());
 		game.Run("back\nwait 1");
 		Assert.DoesNotContain("DialogStats", game.Screen());
@@ -183,17 +174,17 @@ public class DialogTests
 		game.Restart();
 
 		OpenFromBar(game, "Button_Trails");
-		Press(game, "Button_Next_Small");
-		Press(game, "Button_Next_Small");
-		Press(game, "UNLOCK\"");
+		game.Press("Button_Next_Small");
+		game.Press("Button_Next_Small");
+		game.Press("UNLOCK\"");
 		Assert.Contains("\"2/13\"", game.Screen());
 		Assert.Equal(50, Stats.instance.diamondsBalance);
 		// The next one costs more than is left: its button does nothing.
-		Press(game, "Button_Next_Small");
-		Press(game, "UNLOCK\"");
+		game.Press("Button_Next_Small");
+		game.Press("UNLOCK\"");
 		Assert.False(TrailData.instance.GetTrailInfo("Green").unlocked);
-		Press(game, "Button_Prev_Small");
-		Press(game, "Button_Close");
+		game.Press("Button_Prev_Small");
+		game.Press("Button_Close");
 		Assert.Equal("Red", Settings.instance.activeTrail);
 
 		game.Restart();
@@ -202,8 +193,8 @@ public class DialogTests
 		Assert.Equal(1, TrailData.instance.GetTrailInfo("Red").used);
 
 		OpenFromBar(game, "Button_Trails");
-		Press(game, "Button_Prev_Small");
-		Press(game, "Button_Close");
+		game.Press("Button_Prev_Small");
+		game.Press("Button_Close");
 		game.Restart();
 		game.Run("wait 0.5");
 		Assert.True(Settings.instance.randomizeTrail);
@@ -214,9 +205,9 @@ public class DialogTests
 	{
 		TestGame game = new TestGame();
 		game.Run(Round);
-		Press(game, Text("FREE_GIFT"), false, 3f);
+		game.Press(Text("FREE_GIFT"), false, 3f);
 		Assert.Equal(50, Stats.instance.diamondsBalance);
-		Press(game, Text("DOUBLE_IT"), false, 3f);
+		game.Press(Text("DOUBLE_IT"), false, 3f);
 		Assert.Equal(100, Stats.instance.diamondsBalance);
 		Assert.Contains("\"x100\"", game.Screen());
 		game.Run("down 0 300\nwait 0.1\nup\nwait 1");
@@ -227,8 +218,8 @@ public class DialogTests
 		Assert.Equal(100, Stats.instance.diamondsBalance);
 		Assert.Equal(FreeGiftStates.Waiting, FreeGiftManager.instance.state);
 		game.Run(Round);
-		Press(game, Text("NEW_TRAIL"));
-		Press(game, "Diamond_Small", false, 3f);
+		game.Press(Text("NEW_TRAIL"));
+		game.Press("Diamond_Small", false, 3f);
 		string screen = game.Screen();
 		Assert.Contains(Text("UNLOCK_TRAIL_UNLOCKED"), screen);
 		Assert.Matches(@"Confetti \(0,0\)\n\s+FSprite \(-?\d+,-?\d+\) 12x", screen);
@@ -248,15 +239,15 @@ public class DialogTests
 		Stats.instance.Save();
 		game.Restart();
 		game.Run("wait 3");
-		Press(game, "Button_Daily");
+		game.Press("Button_Daily");
 		Assert.Contains(Text("DAILY_CHALLENGE_DONT_SHOW_AGAIN"), game.Screen());
-		Press(game, "Checkbox_Off");
-		Press(game, "Button_Close", true);
+		game.Press("Checkbox_Off");
+		game.Press("Button_Close", true);
 		Assert.DoesNotContain("DialogDailyRules", game.Screen());
 
 		game.Restart();
 		game.Run("wait 3");
-		Press(game, "Button_Daily");
+		game.Press("Button_Daily");
 		Assert.Contains("DialogDailyChallenge", game.Screen());
 		Assert.DoesNotContain("DialogDailyRules", game.Screen());
 	}

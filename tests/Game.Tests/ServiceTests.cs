@@ -23,14 +23,6 @@ public class ServiceTests
 		return Climb(moves) + "up\nwait " + waitAfter;
 	}
 
-	// Presses the first node on the screen whose line holds the mark.
-	static void Press(TestGame game, string mark, float waitAfter = 1f)
-	{
-		string line = game.Screen().Split('\n').First(l => l.Contains(mark));
-		Match match = Regex.Match(line, @"\((-?\d+),(-?\d+)\)");
-		game.Run("down " + match.Groups[1].Value + " " + match.Groups[2].Value + "\nwait 0.1\nup\nwait " + waitAfter.ToString(System.Globalization.CultureInfo.InvariantCulture));
-	}
-
 	static int Count(TestGame game, string text)
 	{
 		return Regex.Matches(game.log.ToString(), Regex.Escape(text)).Count;
@@ -56,10 +48,10 @@ public class ServiceTests
 		Assert.DoesNotContain("RemoteScoreMarker", game.Screen());
 		game.Run("up\nwait 4");
 
-		Press(game, "Button_Menu");
-		Press(game, "Button_Google_Play");
-		Press(game, "Button_Leaderboards_Google_Play");
-		Press(game, "Button_Achievements_Google_Play");
+		game.Press("Button_Menu");
+		game.Press("Button_Google_Play");
+		game.Press("Button_Leaderboards_Google_Play");
+		game.Press("Button_Achievements_Google_Play");
 		Assert.Contains("[PlayGamesPlatform] ShowLeaderboardUI YOUR_LEADERBOARD_ID_BEST_SCORE AllTime", game.log.ToString());
 		Assert.Contains("[Social] ShowAchievementsUI", game.log.ToString());
 	}
@@ -81,9 +73,9 @@ public class ServiceTests
 		Assert.Contains("\"Play 5 games\"", screen);
 
 		game.Run("wait 3");
-		Press(game, "Button_Menu");
-		Press(game, "Button_Google_Play");
-		Press(game, "Button_Achievements_Google_Play");
+		game.Press("Button_Menu");
+		game.Press("Button_Google_Play");
+		game.Press("Button_Achievements_Google_Play");
 		Assert.Contains("DialogAchievements", game.Screen());
 		Assert.DoesNotContain("ShowAchievementsUI", game.log.ToString());
 	}
@@ -97,7 +89,7 @@ public class ServiceTests
 		Assert.True(Menu.instance.HasExtraButton(ButtonExtraTypes.ShareWithReward));
 
 		int diamonds = Stats.instance.diamondsBalance;
-		Press(game, "\"SHARE\"", 1.5f);
+		game.Press("\"SHARE\"", false, 1.5f);
 		Assert.Contains("[Application] CaptureScreenshot", game.log.ToString());
 		Assert.Contains("SharingProgressIndicator", game.Screen());
 		game.Run("wait 2");
@@ -125,7 +117,7 @@ public class ServiceTests
 		Assert.True(Menu.instance.HasExtraButton(ButtonExtraTypes.WatchVideo));
 
 		int diamonds = Stats.instance.diamondsBalance;
-		Press(game, "\"FREE\"");
+		game.Press("\"FREE\"");
 		Assert.Contains("[HZIncentivizedAd] incentivized_result_complete", game.log.ToString());
 		Assert.Equal(diamonds + 20, Stats.instance.diamondsBalance);
 		Assert.Equal(5, Stats.instance.lastIncentivizedAdAtGame);
@@ -140,7 +132,7 @@ public class ServiceTests
 		Stats.instance.gamesPlayed = 9;
 		game.Run(Round());
 		PlayerPrefs.SetInt("HasMadeRemoveAdsPurchase", 1);
-		Press(game, "\"FREE\"");
+		game.Press("\"FREE\"");
 		Assert.Contains("\"NO VIDEO AVAILABLE\"", game.Screen());
 		Assert.False(Menu.instance.HasExtraButton(ButtonExtraTypes.WatchVideo));
 		Assert.Equal(1, Count(game, "[HZIncentivizedAd] Show"));
@@ -157,7 +149,7 @@ public class ServiceTests
 		Assert.Equal(1, Count(game, "[HZInterstitialAd] Show"));
 		Assert.True(Menu.instance.HasExtraButton(ButtonExtraTypes.RemoveAds));
 
-		Press(game, "\"REMOVE ADS\"");
+		game.Press("\"REMOVE ADS\"");
 		Assert.Contains("[StoreManagerAndroid] OnPurchaseFailed " + Products.remove_ads + " reason: not paid", game.log.ToString());
 		Assert.Equal(StoreBuyStates.Error, StoreManager.instance.storeBuyState);
 		Assert.True(Menu.instance.HasExtraButton(ButtonExtraTypes.RemoveAds));
@@ -165,7 +157,7 @@ public class ServiceTests
 		Assert.Equal(0, PlayerPrefs.GetInt("HasMadeRemoveAdsPurchase"));
 
 		Noodle.NoodleStore.testPurchasesSucceed = true;
-		Press(game, "\"REMOVE ADS\"");
+		game.Press("\"REMOVE ADS\"");
 		Assert.Equal(StoreBuyStates.Done, StoreManager.instance.storeBuyState);
 		Assert.False(Menu.instance.HasExtraButton(ButtonExtraTypes.RemoveAds));
 		Assert.Equal(1, PlayerPrefs.GetInt("HasMadeRemoveAdsPurchase"));
@@ -189,7 +181,7 @@ public class ServiceTests
 		game.Run(Round());
 		Assert.Contains("DialogYesNo", game.Screen());
 
-		Press(game, "\"YES\"");
+		game.Press("\"YES\"");
 		Assert.Contains("[Application] OpenURL https://play.google.com/store/apps/details?id=", game.log.ToString());
 		Assert.DoesNotContain("DialogYesNo", game.Screen());
 
@@ -205,8 +197,8 @@ public class ServiceTests
 		game.Run("wait 3\nback\nwait 0.5");
 		Assert.Equal(1, Count(game, "moveTaskToBack"));
 
-		Press(game, "Button_Menu");
-		Press(game, "Button_Settings");
+		game.Press("Button_Menu");
+		game.Press("Button_Settings");
 		Assert.Contains("DialogSettings", game.Screen());
 		game.Run("back\nwait 1");
 		Assert.DoesNotContain("DialogSettings", game.Screen());
@@ -222,14 +214,14 @@ public class ServiceTests
 	{
 		TestGame game = new TestGame();
 		game.Run("wait 3");
-		Press(game, "Button_Menu");
-		Press(game, "Button_Zalmevel");
+		game.Press("Button_Menu");
+		game.Press("Button_Zalmevel");
 		Assert.Contains("[NoodleNewsClient] ShowMoreGames", game.log.ToString());
 
 		Stats.instance.gamesPlayed = 16;
 		Stats.instance.scoreRecord = 1000;
 		game.Run(Round());
-		Press(game, "\"LIKE\"");
+		game.Press("\"LIKE\"");
 		Assert.Contains("[Application] OpenURL https://www.facebook.com/", game.log.ToString());
 		Assert.False(Stats.instance.facebookButtonNeeded);
 	}

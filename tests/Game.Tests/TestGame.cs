@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -44,6 +47,14 @@ public class TestGame
 		{
 			scene.Run(line, log);
 		}
+	}
+
+	// Presses the node on the screen whose line holds the mark: the first one, or the last (the topmost dialog's).
+	public void Press(string mark, bool last = false, float waitAfter = 1f)
+	{
+		string[] lines = Screen().Split('\n').Where(l => l.Contains(mark)).ToArray();
+		Match match = Regex.Match(last ? lines.Last() : lines.First(), @"\((-?\d+),(-?\d+)\)");
+		Run("down " + match.Groups[1].Value + " " + match.Groups[2].Value + "\nwait 0.1\nup\nwait " + waitAfter.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public string Screen()
