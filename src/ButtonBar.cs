@@ -168,6 +168,9 @@ public class ButtonBar : FContainer {
 
 	public void Close() {
 		Debug.Log("[ButtonBar] Close");
+		if(_openDest > 0.0f) {
+			NoodleBackHandler.PopStack();
+		}
 		_openProgress = 0.0f;
 		_openDest = 0.0f;
 

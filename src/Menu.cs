@@ -392,6 +392,7 @@ public class Menu : FContainer
         _labelTap.isVisible = false;
         _buttonBar.buttonDaily.HideMessage();
         _buttonBar.onlineButtonsTray.Close();
+        _buttonBar.Close();
 
         // With instant set, the extra buttons are removed now; otherwise they are removed when the
         // Closing animation finishes in Update.

@@ -21,7 +21,7 @@ public enum LeaderboardTimeScopes
 	AllTime,
 	Weekly,
 	Daily,
-	Today
+	Today = Daily
 }
 
 public enum LeaderboardPlayerScopes

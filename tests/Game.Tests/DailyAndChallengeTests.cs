@@ -161,12 +161,16 @@ public class DailyAndChallengeTests
 		Assert.True(TrailData.instance.GetTrailInfo("Gold").unlocked);
 		Tap(game, "\"TAP TO CONTINUE\"");
 
+		// Today's board loads with the day's span, a past day's below for all time.
+		Assert.Matches("LoadScores YOUR_LEADERBOARD_ID_" + DateTime.Now.AddDays(6).DayOfWeek.ToString().ToUpper() + " .* Daily", game.log.ToString());
+		Assert.DoesNotContain("Unknown leaderboard time span", game.log.ToString());
+
 		// A past day shows its record and its weekday's board; the play buttons slide away.
 		int logged = game.log.ToString().Length;
 		Tap(game, "DialogDailyChallenge", " Button_Daily");
 		screen = game.Screen();
 		Assert.Contains("\"YOUR SCORE: " + DailyChallangeMananger.instance.GetChallengeDataForDate(DateTime.Now.AddDays(2)).record + "\"", screen);
-		Assert.Contains("load scores: " + DateTime.Now.AddDays(2).DayOfWeek, game.log.ToString().Substring(logged));
+		Assert.Matches("LoadScores YOUR_LEADERBOARD_ID_" + DateTime.Now.AddDays(2).DayOfWeek.ToString().ToUpper() + " .* AllTime", game.log.ToString().Substring(logged));
 		Assert.True(int.Parse(Regex.Match(screen, @"\(-?\d+,(-?\d+)\) \d+x\d+ ""RETRY""").Groups[1].Value) < -568);
 
 		// A day left out starts the streak again; its record stays, and both are kept after a restart.

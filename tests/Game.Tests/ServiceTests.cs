@@ -207,6 +207,19 @@ public class ServiceTests
 		Assert.Contains("FSprite (-431,462) 64x64 Button_Settings", game.Screen());
 		game.Run("back\nwait 0.5");
 		Assert.Equal(2, Count(game, "moveTaskToBack"));
+
+		// A round started with the bar open takes the bar's back action with it.
+		game.Press("Button_Menu");
+		game.Run(Round() + "\nback\nwait 0.5");
+		Assert.Equal(3, Count(game, "moveTaskToBack"));
+		// So does a daily round: back then closes the dialog that the round reopens.
+		Settings.instance.dontShowDailyChallengeRules = true;
+		game.Press("Button_Menu");
+		game.Press(" Button_Daily");
+		game.Press("\"PLAY\"");
+		game.Run(Round() + "\nback\nwait 1");
+		Assert.DoesNotContain("DialogDailyChallenge", game.Screen());
+		Assert.Equal(3, Count(game, "moveTaskToBack"));
 	}
 
 	[Fact]
