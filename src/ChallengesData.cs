@@ -27,11 +27,6 @@ public class ChallengesData
 	private const string _key = "Challenges";
 	private const string _dataPath = "Challenges";
 
-	/// <summary>
-	/// Diamonds that unlock a locked challenge; watching a rewarded ad unlocks it for free.
-	/// </summary>
-	public const int UNLOCK_PRICE = 50;
-
 	public List<ChallengeSet> challengeSets;
 
 	public ChallengesData()

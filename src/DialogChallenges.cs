@@ -5,9 +5,9 @@ using UnityEngine;
 /// Lists the challenge sets (EASY, HARD, SPEED) with a button per challenge. A challenge can be
 /// played when it is unlocked or the one before it in its set has been cleared; a cleared one
 /// shows a check, every played one its best run as a percentage of its length. A locked one
-/// shows its diamond price: a tap offers a rewarded ad that unlocks it (DialogUnlockChallenge)
-/// or, without an ad, asks to pay the diamonds. Picking a playable challenge sets Core.activeChallenge and startGame and closes the
-/// dialog; PageGame then starts it.
+/// shows its lock: a tap offers a rewarded ad that unlocks it (DialogUnlockChallenge). Picking a
+/// playable challenge sets Core.activeChallenge and startGame and closes the dialog; PageGame
+/// then starts it.
 /// </summary>
 public class DialogChallenges : DialogMmmFingers2
 {
@@ -144,7 +144,7 @@ public class DialogChallenges : DialogMmmFingers2
 
 		if (!playable)
 		{
-			entry.labelInfo.text = "x" + ChallengesData.UNLOCK_PRICE;
+			entry.labelInfo.text = string.Empty;
 		}
 		else if (entry.info.attemptCount > 0)
 		{
@@ -253,36 +253,9 @@ public class DialogChallenges : DialogMmmFingers2
 			};
 			AddChild(dialogUnlock);
 		}
-		else if (Stats.instance.diamondsBalance >= ChallengesData.UNLOCK_PRICE)
-		{
-			ChallengeInfo challengeInfo = entry.info;
-
-			Dialog dialogBuy = new DialogYesNo(TextManager.GetInstance().GetText("UNLOCK"), string.Format(TextManager.GetInstance().GetText("UNLOCK_CHALLENGE_TEXT"), ChallengesData.UNLOCK_PRICE), TextManager.GetInstance().GetText("YES"), TextManager.GetInstance().GetText("NO"));
-			dialogBuy.Show(DialogAnimations.SlideDown);
-			dialogBuy.DialogClosed += delegate(Dialog dialog)
-			{
-				dialog.RemoveFromContainer();
-
-				// The balance is checked again, it may have changed while the question was open.
-				if ("Yes".Equals(dialog.lastPressedButtonData) && Stats.instance.diamondsBalance >= ChallengesData.UNLOCK_PRICE)
-				{
-					Stats.instance.diamondsBalance -= ChallengesData.UNLOCK_PRICE;
-					Stats.instance.Save();
-
-					UnlockChallenge(challengeInfo);
-				}
-			};
-			AddChild(dialogBuy);
-		}
 		else
 		{
-			Dialog dialogDiamonds = new DialogYesNo(TextManager.GetInstance().GetText("DIAMONDS"), string.Format(TextManager.GetInstance().GetText("DIAMONDS_TEXT_UNLOCK_CHALLENGE"), ChallengesData.UNLOCK_PRICE), TextManager.GetInstance().GetText("OK"));
-			dialogDiamonds.Show(DialogAnimations.SlideDown);
-			dialogDiamonds.DialogClosed += delegate(Dialog dialog)
-			{
-				dialog.RemoveFromContainer();
-			};
-			AddChild(dialogDiamonds);
+			MessageBar.instance.AddMessageToQueue(TextManager.GetInstance().GetText("TWEET_FAILED_HEADER"), string.Empty, "Cancel", 1f, 3f);
 		}
 	}
 

@@ -216,31 +216,26 @@ public class DailyAndChallengeTests
 	}
 
 	[Fact]
-	public void ALockedChallengeIsUnlockedByARewardedAdOrWithDiamonds()
+	public void ALockedChallengeShowsItsLockAndIsUnlockedByARewardedAd()
 	{
 		TestGame game = new TestGame();
 		game.Run("wait 3\n" + Round);
 		List<ChallengeInfo> hard = ChallengesData.instance.GetChallengeSet("HARD").challenges;
 		Tap(game, " Button_Challenges");
 
-		Tap(game, "\"HARD 0/5\"", "\"x50\"");
+		Tap(game, "\"HARD 0/5\"", " Lock");
 		Tap(game, "DialogUnlockChallenge", "\"WATCH\"");
 		Assert.True(hard[1].unlocked);
 
-		// Without ads the price is asked: too few diamonds leave it locked.
+		// Without a video it says so, and the challenge stays locked.
 		PlayerPrefs.SetInt("HasMadeRemoveAdsPurchase", 1);
-		Stats.instance.diamondsBalance = 49;
-		Tap(game, "\"HARD 0/5\"", "\"x50\"");
-		Tap(game, "DialogYesNo", "\"OK\"");
-		Stats.instance.diamondsBalance = 60;
-		Tap(game, "\"HARD 0/5\"", "\"x50\"");
-		Tap(game, "DialogYesNo", "\"YES\"");
-		Assert.Equal(new[] { true, false }, new[] { hard[2].unlocked, hard[3].unlocked });
-		Assert.Equal(10, Stats.instance.diamondsBalance);
+		Tap(game, "\"HARD 0/5\"", " Lock");
+		Assert.DoesNotContain("DialogUnlockChallenge", game.Screen());
+		Assert.Contains("\"" + TextManager.GetInstance().GetText("TWEET_FAILED_HEADER") + "\"", game.Screen());
 
 		game.Restart();
 		game.Run("wait 3");
 		hard = ChallengesData.instance.GetChallengeSet("HARD").challenges;
-		Assert.Equal(new[] { true, true, true, false }, new[] { hard[0].unlocked, hard[1].unlocked, hard[2].unlocked, hard[3].unlocked });
+		Assert.Equal(new[] { true, true, false }, new[] { hard[0].unlocked, hard[1].unlocked, hard[2].unlocked });
 	}
 }
