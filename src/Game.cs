@@ -147,7 +147,7 @@ public class Game : FContainer
 		}
 
 		// how many cells high can we show, also calc the necessary halfheight variables, and more
-		Core.cellsHigh = (int)((Futile.screen.height * (1f / scale)) / Defines.CELL_SIZE) + 4;
+		Core.cellsHigh = (int)((Futile.screen.height * (1f / Core.gameScale)) / Defines.CELL_SIZE) + 4;
 		Core.gameScaleInv = 1f / Core.gameScale;
 		Core.gameWidth = Futile.screen.width * Core.gameScaleInv;
 		Core.gameHeight = Futile.screen.height * Core.gameScaleInv;
@@ -988,7 +988,7 @@ public class Game : FContainer
 				if (_challengeContraptions.Count > 0
 					&& _challengeContraptions[0].Contains("."))
 				{
-					float c = float.Parse(_challengeContraptions[0]);
+					float c = float.Parse(_challengeContraptions[0], System.Globalization.CultureInfo.InvariantCulture);
 					spacing = c * Defines.CELL_SIZE;
 					_challengeContraptions.RemoveAt(0);
 				}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -237,5 +238,32 @@ public class DailyAndChallengeTests
 		game.Run("wait 3");
 		hard = ChallengesData.instance.GetChallengeSet("HARD").challenges;
 		Assert.Equal(new[] { true, true, false }, new[] { hard[0].unlocked, hard[1].unlocked, hard[2].unlocked });
+	}
+
+	[Fact]
+	public void AChallengesOwnSpacingIsReadAlikeWhereACommaMarksDecimals()
+	{
+		// the third easy challenge is spaced 2.5 cells after its sixth contraption
+		List<float> heights = new List<float>();
+		foreach (string culture in new[] { "en-US", "de-DE" })
+		{
+			TestGame game = new TestGame();
+			game.Run("wait 3\n" + Round);
+			ChallengesData.instance.GetChallengeSet("EASY").challenges[2].unlocked = true;
+			Tap(game, " Button_Challenges");
+			CultureInfo.CurrentCulture = new CultureInfo(culture);
+			try
+			{
+				Tap(game, "\"EASY 0/5\"", " Button_Challenge", " Button_Challenge", " Button_Challenge");
+				game.Run("wait 1\ndown 260 -300\nwait 12");
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			}
+			Assert.Contains("new Challenge game, seed 103", game.log.ToString());
+			heights.Add(ContraptionsManager.instance.currentY);
+		}
+		Assert.Equal(heights[0], heights[1]);
 	}
 }

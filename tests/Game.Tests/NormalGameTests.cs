@@ -136,4 +136,14 @@ public class NormalGameTests
 		Assert.Equal(300.0, Stats.instance.scoreAverage, 3);
 		Assert.Equal(new[] { 300, 600, 0 }, new[] { Stats.instance.recentScores[0], Stats.instance.recentScores[1], Stats.instance.recentScores[2] });
 	}
+
+	[Fact]
+	public void OnAWiderScreenTheCellsShownFollowTheGameScale()
+	{
+		TestGame game = new TestGame();
+		Screen.width = 750;
+		game.Run("wait 3");
+		// ten cells of 64 fill the 750 wide screen, so its 1136 points show 969 world points: 15 cells, and 4 more
+		Assert.Equal(19, Core.cellsHigh);
+	}
 }
