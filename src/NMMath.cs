@@ -716,6 +716,6 @@ public class NMMath
 
     public static float Wrap(float input, float range)
     {
-        return (input + (range * 1000000f)) % (range);
+        return ((input % range) + range) % range;
     }
 }

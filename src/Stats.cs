@@ -207,13 +207,13 @@ public class Stats
 
     public void ResetSessionRecord()
     {
-        if (!skipNextSessionReset)
+        if (!_instance.skipNextSessionReset)
         {
             _instance.scoreSessionRecord = 0;
             _instance.scoreSessionRecordPrevious = 0;
         }
 
-        skipNextSessionReset = false;
+        _instance.skipNextSessionReset = false;
     }
 
     public void CheckDailyRecord()
@@ -340,6 +340,10 @@ public class Stats
                     if (rank == 0)
                 {
                     increasingRankStreak = 1;
+                }
+                else
+                {
+                    increasingRankStreak = 0;
                 }
 
                 previousRank = rank;

@@ -136,6 +136,7 @@ namespace JalneRen
             // same array.
             _points = points;
             _smooth = smooth;
+            _closed = false;
             CalcLength();
             _nrOfDots = (int)(_length / _dotsSpacing);
             AddDebug();
@@ -169,8 +170,7 @@ namespace JalneRen
             _controlPoints = points;
             _points = points;
             _smooth = smooth;
-            // _closed is only set here, so the other ResetPolygon overload keeps whatever closed
-            // flag the path had before.
+            // The other ResetPolygon overload always makes an open path.
             _closed = closed;
             CalcLength();
             _nrOfDots = (int)(_length / _dotsSpacing);
@@ -368,7 +368,7 @@ namespace JalneRen
             int nrOfInterpolations = 5;
             nrOfCubics = _controlPoints.Length - 1;
             // Sized for 5 samples per segment plus one; segments shorter than 50 units use fewer
-            // samples, so trailing entries may stay at the origin.
+            // samples, so the array is cut to the samples taken once they are in.
             _points = new Vector2[nrOfCubics * nrOfInterpolations + nrOfInterpolations];
             float fTemp1, fTemp2, fTemp3, fTemp4;
             int i;
@@ -462,6 +462,7 @@ namespace JalneRen
                     counter++;
                 }
             }
+            System.Array.Resize(ref _points, counter);
             // Overwrites the last slot with the first point so the sampled loop closes.
             _points[_points.Length - 1] = _points[0];
         }
@@ -583,7 +584,7 @@ namespace JalneRen
                 case PathTypes.Polygon:
 
                     //find length and it's point
-                    float ss = offset * _length;
+                    float ss = RXMath.Mod(offset, 1f) * _length;
                     int pointIdx = 0;
                     while (ss > _lengths[pointIdx])
                     {

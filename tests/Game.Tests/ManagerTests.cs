@@ -241,4 +241,45 @@ public class ManagerTests
 		int[] seeds = Enumerable.Range(0, 400).Select(i => new DailyChallengeData { date = date.AddDays(i) }.GetSeed()).ToArray();
 		Assert.Equal(seeds.Length, seeds.Distinct().Count());
 	}
+
+	[Fact]
+	public void PolygonPathsFollowPastTheirEndAndCloseWithoutStrayPoints()
+	{
+		Path path = new Path();
+		path.Reset();
+		path.ResetPolygon(0f, 0f, path.GetArray(0f, 100f, 100f), path.GetArray(0f, 0f, 100f), false);
+		path.ResetMotion(PathMotionTypes.Follow, .97f, 0f);
+		Gizmo gizmo = new Gizmo(GizmoTypes.Block);
+		path.AddGizmo(gizmo);
+		Core.touchPos = new UnityEngine.Vector2(100f, 100f);
+		Core.monsterTime = 1f / 60f;
+		Assert.Equal(100f, path.CalcPosition(gizmo).x);
+
+		// a closed smooth square of 30 long sides, far from the origin
+		path.ResetPolygon(0f, 0f, path.GetArray(200f, 230f, 230f, 200f), path.GetArray(200f, 200f, 230f, 230f), true, true);
+		Assert.All(path.points, p => Assert.True(p.x > 190f && p.y > 190f, p.x + "," + p.y));
+	}
+
+	[Fact]
+	public void WrapKeepsAValueInItsRange()
+	{
+		Assert.Equal(359.5f, NMMath.Wrap(359.5f, 360f));
+		Assert.Equal(.25f, NMMath.Wrap(-.75f, 1f));
+	}
+
+	[Fact]
+	public void ALoadedSkipKeepsTheSessionRecordOnceAndIsCleared()
+	{
+		TestGame game = new TestGame();
+		game.Run("wait 1");
+		Stats.instance.scoreSessionRecord = 50;
+		Stats.instance.skipNextSessionReset = true;
+		Stats.instance.Save();
+
+		game.Restart();
+		game.Run("wait 1");
+
+		Assert.Equal(50, Stats.instance.scoreSessionRecord);
+		Assert.False(Stats.instance.skipNextSessionReset);
+	}
 }
