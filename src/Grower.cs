@@ -217,11 +217,11 @@ public class Grower : MonsterGizmo
 			_tail.rotation = -rotation;
 			Vector2 pos = GetPosition();
 
-			if (parent.points.Length > 2) 
+			if (parent.points.Length > 1) 
 			{
 				// The tail is drawn backwards from the last path point toward the head and stops
-				// at the first point at or before the head offset. It is only drawn for paths with
-				// more than two points.
+				// at the first point at or before the head offset. It is drawn for paths with two
+				// points or more, as CollidesWith tests it.
 				_tail.MoveTo (parent.points [parent.points.Length - 1] - pos);
 				
 				for (int ii = parent.points.Length - 2; ii >= 0; --ii)

@@ -33,6 +33,7 @@ public class TextManager
 
             Debug.Log("Attempting to load system language: " + Application.systemLanguage.ToString());
 
+#if UNITY_ANDROID
             if (lang.Equals("Portuguese"))
             {
                 AndroidJavaClass androidJavaClass = new AndroidJavaClass("java/util/Locale");
@@ -44,6 +45,7 @@ public class TextManager
                     lang = "Portuguese_Portugal";
                 }
             }
+#endif
             
             if (lang.Equals("Spanish"))
             {
