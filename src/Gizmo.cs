@@ -171,7 +171,7 @@ public class Gizmo : FContainer
             case GizmoRotationTypes.Leveled:
                 if (parent == null)
                 {
-                    rotation = _rotationOffset * 360.0f + _rotationOffset;
+                    rotation = _rotationOffset * 360.0f;
                 }
                 else
                 {

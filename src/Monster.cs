@@ -21,7 +21,7 @@ public class Drop : FSprite
         obsolete = true;
         // Assigns the sprite scale, not the parameter, because the parameter was already copied to
         // _size.
-        scale = 0.0f;
+        this.scale = 0.0f;
     }
 
     public void Reset(float x, float y)

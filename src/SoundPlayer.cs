@@ -80,7 +80,7 @@ public class SoundPlayer : MonoBehaviour
                 return false;
             }
 
-            if (filename.IndexOf(s) > -1)
+            if (filename.EndsWith("." + s))
 			{
 				return true;
 			}
@@ -133,7 +133,7 @@ public class SoundPlayer : MonoBehaviour
                 number = System.Convert.ToInt32 (parts[parts.Length - 1]);
             }
 
-			name = parts[parts.Length - 3] + "_" + parts[parts.Length - 2]; 
+			name = parts[parts.Length - 3] + "_" + parts[parts.Length - 2] + (IsInt (parts[parts.Length - 1]) ? "" : "_" + parts[parts.Length - 1]); 
 
 			Debug.Log ("Replacing audio item: " + name + "_" + number);
 		}
