@@ -354,13 +354,19 @@ public class ButtonExtra : FSpacer
         isVisible = true;
         if (instant)
         {
-            // Sets the backing field directly rather than the scaleY property.
-            _scaleY = 1f;
+            // The content and icon go back to their resting places, which a close may have slid
+            // them out of.
+            this.scaleY = 1f;
+            _content.x = _contentX;
+            if (_button != null)
+            {
+                _button.x = _buttonX;
+            }
             _state = ButtonExtraStates.Open;
         }
         else
         {
-            _scaleY = 0f;
+            this.scaleY = 0f;
             _progress = delay;
             _state = ButtonExtraStates.DelayForOpen;
             if (_shine != null)

@@ -256,7 +256,14 @@ public class Dialog : FContainer
 	
 	public virtual void Hide(DialogAnimations animation)
 	{
-        // Every Hide pops the back stack, including a Hide called by the back handler itself.
+        // A dialog that is already closing ignores a second Hide, such as a tap on its close
+        // button after the back action closed it.
+        if (_state == DialogStates.Closing)
+        {
+            return;
+        }
+
+        // Every other Hide pops the back stack, including a Hide called by the back handler itself.
         NoodleBackHandler.PopStack();
 
 		_animation = animation;

@@ -179,12 +179,18 @@ public class DialogAchievements : DialogMmmFingers2
         base.HandleRemovedFromStage();
     }
 
+    public override void Hide(DialogAnimations animation)
+    {
+        // Restores the diamond that was hidden in the constructor, whether the close button or
+        // the back action closes the dialog.
+        DiamondBar.instance.ShowDiamond(1000000f, 0f);
+        base.Hide(animation);
+    }
+
     void HandleButtonRelease(FButton button)
     {
         if (button == _buttonClose)
         {
-            // Restores the diamond that was hidden in the constructor.
-            DiamondBar.instance.ShowDiamond(1000000f, 0f);
             Hide(DialogAnimations.SlideRight);
             _lastPressedButtonData = button.data;
             if (_scroller != null)

@@ -213,15 +213,14 @@ public class DialogDailyChallenge : DialogMmmFingers2
                 _currentPlayerScope = LeaderboardPlayerScopes.Friends;
             }
 
-            // The header is set from the plain text here, without the record formatted in as the
-            // constructor does.
+            // The header gets the record formatted in, as the constructor does.
             if ((int)_currentPlayerScope == (int)LeaderboardPlayerScopes.Friends)
             {
-                _labelBestScoresHeader.text = TextManager.GetInstance().GetText("BEST_SCORES_FRIENDS");
+                _labelBestScoresHeader.text = string.Format(TextManager.GetInstance().GetText("BEST_SCORES_FRIENDS"), _dailyChallengeData.record);
             }
             else
             {
-                _labelBestScoresHeader.text = TextManager.GetInstance().GetText("BEST_SCORES_GLOBAL");
+                _labelBestScoresHeader.text = string.Format(TextManager.GetInstance().GetText("BEST_SCORES_GLOBAL"), _dailyChallengeData.record);
             }
 
             _spacerBestScoresHeader.UpdatePositions();

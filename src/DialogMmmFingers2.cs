@@ -129,7 +129,7 @@ public class DialogMmmFingers2 : Dialog, FSingleTouchableInterface, FCapturedTou
 			}
 			else
 			{
-				_buttonClose.x = -_dialogBackground.width / 2.0f - _buttonClose.sprite.width * 0.8f;
+				_buttonClose.x = -_dialogBackground.width / 2.0f + _buttonClose.sprite.width / 2.0f;
 			}
 			_buttonClose.y = _dialogBackground.height / 2.0f - _buttonClose.sprite.height / 2.0f;
 		}

@@ -365,14 +365,18 @@ public class DialogUnlock : DialogMmmFingers2
 		else if (button == _buttonUnlock)
 		{
 			// The price is subtracted without a balance check here, so this button is expected to
-			// be shown only when affordable.
+			// be shown only when affordable. Only the paid path has a close button; a free trail
+			// costs nothing.
 			_trailInfo.unlocked = true;
 			TrailData.instance.Save();
 
 			Settings.instance.activeTrail = _trailInfo.trailId;
 			Settings.instance.Save();
 			
-			Stats.instance.diamondsBalance -= (int)_trailInfo.price;
+			if(_buttonClose != null)
+			{
+				Stats.instance.diamondsBalance -= (int)_trailInfo.price;
+			}
 			
 			// Reset counter for unlock button ignored in a row
 			Stats.instance.ignoredUnlockButtons = 0;

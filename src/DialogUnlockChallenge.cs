@@ -61,10 +61,11 @@ public class DialogUnlockChallenge : DialogMmmFingers2
 		Hide(DialogAnimations.SlideUp);
 		_lastPressedButtonData = button.data;
 		
-		// Unsubscribing close stops repeated taps during the hide animation.
+		// Unsubscribing close and Watch stops repeated taps during the hide animation.
 		if(_buttonClose != null)
 		{
 			_buttonClose.SignalRelease -= HandleButtonRelease;
 		}
+		_buttonWatch.SignalRelease -= HandleButtonRelease;
 	}
 }

@@ -84,7 +84,8 @@ public class FButtonScale : FButton
 				_sliceSprite = null;
 			}
 			
-			_sliceSprite = new FSliceSprite(_sprite.element, newWidth + (_innerPaddingWhenScaled * 2.0f), _sprite.height, 0, 20, 20, 20);
+			// The height comes from the element, since the hidden sprite's height is shrunk below.
+			_sliceSprite = new FSliceSprite(_sprite.element, newWidth + (_innerPaddingWhenScaled * 2.0f), _sprite.element.sourceSize.y, 0, 20, 20, 20);
 			AddChild(_sliceSprite);
 			_sliceSprite.MoveToBack(); //newly added pieces will be at the top
 			
@@ -111,11 +112,11 @@ public class FButtonScale : FButton
 			
 			if(_sliceSprite != null)
 			{
-				_sliceSprite.scale = NMMath.Merge(scale, 0.9f, 5.0f*Time.fixedDeltaTime);
+				_sliceSprite.scale = NMMath.Merge(_sliceSprite.scale, 0.9f, 5.0f*Time.fixedDeltaTime);
 			}
 			else
 			{
-				sprite.scale = NMMath.Merge(scale, 0.9f, 5.0f*Time.fixedDeltaTime);
+				sprite.scale = NMMath.Merge(sprite.scale, 0.9f, 5.0f*Time.fixedDeltaTime);
 			}
 			if(label != null)
 			{
@@ -142,11 +143,11 @@ public class FButtonScale : FButton
 			
 			if(_sliceSprite != null)
 			{
-				_sliceSprite.scale = NMMath.Merge(scale, 1.0f, 5.0f*Time.fixedDeltaTime);
+				_sliceSprite.scale = NMMath.Merge(_sliceSprite.scale, 1.0f, 5.0f*Time.fixedDeltaTime);
 			}
 			else
 			{
-				sprite.scale = NMMath.Merge(scale, 1.0f, 5.0f*Time.fixedDeltaTime);
+				sprite.scale = NMMath.Merge(sprite.scale, 1.0f, 5.0f*Time.fixedDeltaTime);
 			}
 			if(label != null)
 			{

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Each label adds itself to its font's labels list, and the finalizer removes it.
+/// Each label is in its font's labels list only while it is on the stage, so the font does not
+/// keep discarded labels alive.
 /// </summary>
 public class FDFontLabel : FLabel
 {
@@ -48,8 +49,6 @@ public class FDFontLabel : FLabel
 		
 		Init (FFacetType.Quad, _font.element, 0);
 		CreateTextQuads();
-
-		font.labels.Add(this);
 	}
 	
 	
@@ -62,12 +61,14 @@ public class FDFontLabel : FLabel
 	public override void HandleAddedToStage ()
 	{
 		base.HandleAddedToStage ();
+		(_font as FDynamicFont).labels.Add(this);
 		CreateTextQuads();
 	}
 	
 	public override void HandleRemovedFromStage ()
 	{
 		base.HandleRemovedFromStage ();
+		(_font as FDynamicFont).labels.Remove(this);
 		// The text is marked dirty so that HandleAddedToStage rebuilds it when the label returns
 		// to the stage.
 		_doesTextNeedUpdate = true;

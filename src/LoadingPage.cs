@@ -45,8 +45,6 @@ public class LoadingPage : Page
 		Splatters.instance.Load();
 		LocalAchievements.instance.Load();
 		FreeGiftManager.instance.Load();
-		// Volume is set after the loads above so it reflects the saved setting.
-		SoundPlayer.instance.SetVolume("Sound FXs", (!Settings.instance.soundFxOn) ? 0f : 1f);
 		int lastVersionPlayed = 0;
 		if (PlayerPrefs.HasKey("Last_version_played"))
 		{
@@ -65,6 +63,8 @@ public class LoadingPage : Page
 			TrailData.instance.Reset();
 			LocalAchievements.instance.Reset();
 		}
+		// Volume is set after the loads and the reset above so it reflects the saved setting.
+		SoundPlayer.instance.SetVolume("Sound FXs", (!Settings.instance.soundFxOn) ? 0f : 1f);
 		// Written after the reset check so the next launch no longer sees an old version.
 		PlayerPrefs.SetInt("Last_version_played", 32);
 		// The first-played key is only set once and never overwritten.

@@ -246,9 +246,9 @@ public class Medal : FSpacer {
 					_progress = 0.0f;
 
 					SoundPlayer.instance.PlaySoundDelayed("Medal_Awarded", 0.35f);
-					// _label is set only by the progress display or AddBanner; without either this
-					// throws.
-					_label.isVisible = true;
+					// _label is set only by the progress display or AddBanner; a medal with neither
+					// has no label to show.
+					MakeLabelVisible();
 				}
 
 				break;

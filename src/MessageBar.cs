@@ -248,6 +248,8 @@ public class MessageBar : FContainer
             _labelHeader.RemoveFromContainer();
 
             _message = _messageQueue[0];
+            // The delay counts from 0, not from what the last message's slide out left.
+            _progress = 0.0f;
             // Strict first in, first out; a later message waits for the whole show time of the one
             // before it.
             _messageQueue.Remove(_message);

@@ -25,6 +25,8 @@ public class DialogTests
 	{
 		TestGame game = new TestGame();
 		OpenFromBar(game, "Button_Settings");
+		// Widened twice, to their content and then to the widest, the buttons keep their element's height.
+		Assert.Equal(4, Regex.Matches(game.Screen(), "x64 Button\n").Count);
 		game.Press("Button_Sound_On");
 		game.Press("Button_Music_On");
 		game.Press("Button_Haptic_On");
@@ -46,6 +48,20 @@ public class DialogTests
 		Assert.Contains("Button_Haptic_Off", screen);
 		Assert.Contains(Text("GREEN"), screen);
 		Assert.Equal(SplatterColors.Green, Settings.instance.splatterColor);
+	}
+
+	[Fact]
+	public void AButtonThatIsItselfScaledStillEasesItsSpriteToThePressedSize()
+	{
+		TestGame game = new TestGame();
+		game.Run("wait 3");
+		FButtonScale button = new FButtonScale("Button_Share");
+		button.scale = 0.5f;
+		MmmFingers2Main.stageTransition.AddChild(button);
+		game.Run("wait 0.1");
+		Assert.Equal(1f, button.sprite.scale, 3);
+		game.Run("down 0 0\nwait 0.5");
+		Assert.Equal(0.9f, button.sprite.scale, 3);
 	}
 
 	[Fact]
@@ -156,6 +172,13 @@ public class DialogTests
 		game.Press("Button_Info");
 		Assert.Equal(25, Regex.Matches(game.Screen(), "AchievementView").Count);
 		game.Run("back\nwait 1");
+		Assert.DoesNotContain("DialogAchievements", game.Screen());
+		// Closed with back, as with its close button, the dialog gives the diamond bar back.
+		Assert.Contains("FSliceSprite (0,533) 120x50 Bar", game.Screen());
+		// A tap on the close button while back closes the dialog takes no other back action.
+		game.Press("Button_Info");
+		Match close = Regex.Match(game.Screen().Split('\n').Last(l => l.Contains("Button_Close")), @"\((-?\d+),(-?\d+)\)");
+		game.Run("back\ndown " + close.Groups[1] + " " + close.Groups[2] + "\nup\nwait 1");
 		Assert.DoesNotContain("DialogAchievements", game.Screen());
 
 		game.Press(Text("SHARE"), false, 3f);
