@@ -251,6 +251,7 @@ public class DailyAndChallengeTests
 			game.Run("wait 3\n" + Round);
 			ChallengesData.instance.GetChallengeSet("EASY").challenges[2].unlocked = true;
 			Tap(game, " Button_Challenges");
+			CultureInfo before = CultureInfo.CurrentCulture;
 			CultureInfo.CurrentCulture = new CultureInfo(culture);
 			try
 			{
@@ -259,7 +260,7 @@ public class DailyAndChallengeTests
 			}
 			finally
 			{
-				CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+				CultureInfo.CurrentCulture = before;
 			}
 			Assert.Contains("new Challenge game, seed 103", game.log.ToString());
 			heights.Add(ContraptionsManager.instance.currentY);
