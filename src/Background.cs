@@ -79,6 +79,11 @@ public class Background : FContainer
 		float inverseScale = 1.0f / this.scale;
 		float backgroundScale = 2;
 
+		// A previous strip that has not wrapped yet is dropped, so only one is ever kept.
+		if(_previousBackground != null)
+		{
+			_previousBackground.RemoveFromContainer();
+		}
 		_previousBackground = _currentBackground;
 		_previousBackgroundStartPositionY = _currentBackgroundStartPositionY;
 		_previousBackgroundSectionHeight = _currentBackgroundSectionHeight;

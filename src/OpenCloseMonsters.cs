@@ -243,8 +243,9 @@ public class Stretch : MonsterGizmo
 		}
 
 		Rect box = _body.textureRect;
-		// The hit box is 25% wider than the texture and follows the current stretched height plus
-		// 20.
+		// The hit box is 25% wider than the texture, an eighth on each side, and follows the
+		// current stretched height plus 20.
+		box.x -= box.width * 0.125f;
 		box.width *= 1.25f;
 		
 		box.height = _body.height + 20;
