@@ -51,13 +51,6 @@ public class FDFontLabel : FLabel
 		CreateTextQuads();
 	}
 	
-	
-	~FDFontLabel()
-	{
-		FDynamicFont dynamicFont = _font as FDynamicFont;
-		dynamicFont.labels.Remove(this);
-	}
-	
 	public override void HandleAddedToStage ()
 	{
 		base.HandleAddedToStage ();
