@@ -106,7 +106,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
         _content.AddChild(_spacerBestScoresHeader);
 
         var headerText =
-            ((int)_currentPlayerScope == (int)LeaderboardPlayerScopes.Friends) ?
+            (_currentPlayerScope == LeaderboardPlayerScopes.Friends) ?
             string.Format(TextManager.GetInstance().GetText("BEST_SCORES_FRIENDS"), _dailyChallengeData.record) :
             string.Format(TextManager.GetInstance().GetText("BEST_SCORES_GLOBAL"), _dailyChallengeData.record);
 
@@ -204,7 +204,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
         // switch dependency
         buttonSwitch.SignalRelease += (FButton button) => 
         {
-            if ((int)_currentPlayerScope == (int)LeaderboardPlayerScopes.Friends)
+            if (_currentPlayerScope == LeaderboardPlayerScopes.Friends)
             {
                 _currentPlayerScope = LeaderboardPlayerScopes.Global;
             }
@@ -214,7 +214,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
             }
 
             // The header gets the record formatted in, as the constructor does.
-            if ((int)_currentPlayerScope == (int)LeaderboardPlayerScopes.Friends)
+            if (_currentPlayerScope == LeaderboardPlayerScopes.Friends)
             {
                 _labelBestScoresHeader.text = string.Format(TextManager.GetInstance().GetText("BEST_SCORES_FRIENDS"), _dailyChallengeData.record);
             }
@@ -589,7 +589,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
             {
                 dialog.RemoveFromContainer();
             };
-            this.AddChild(dailyRules);
+            AddChild(dailyRules);
         }
     }
 
@@ -659,7 +659,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
     {
         List<Score> scores;
 
-        if ((int)_currentPlayerScope == (int)LeaderboardPlayerScopes.Global)
+        if (_currentPlayerScope == LeaderboardPlayerScopes.Global)
         {
             scores = scoreSet.globalScores;
         }
@@ -668,9 +668,9 @@ public class DialogDailyChallenge : DialogMmmFingers2
             scores = scoreSet.friendScores;
         }
 
-        int num = Mathf.Min(5, scores.Count);
+        int rowCount = Mathf.Min(5, scores.Count);
 
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < rowCount; ++i)
         {
             _nameLabels[i].text = scores[i].alias;
             _nameLabels[i].TruncateToWidth(160);
@@ -774,8 +774,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
 					Leaderboards leaderboard = Core.FindLeaderboardForDate(_activeDateButton.date);
 					ScoreSet scoreSet = ScoresAndAchievementsManager.instance.GetScoreSet(leaderboard);
                     
-                    float refreshDelay = 10f;
-					refreshDelay = 60f;
+                    float refreshDelay = 60f;
 					// A non-forced refresh reuses scores up to 60 seconds old; a forced one always
 					// reloads.
 					if ((Time.time - scoreSet.lastScoreLoadTime) < refreshDelay && !_forceLeaderboardLoad)
@@ -817,8 +816,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
                 else if (ScoresAndAchievementsManager.instance.scoreLoadState != ScoreLoadStates.Done)
                 {
                     // manual update call, since the GooglePlayGameServices has problems with callbacks
-                    ScoresAndAchievementsManagerGooglePlay _scoresAndAchievementsManagerGooglePlay = (ScoresAndAchievementsManagerGooglePlay)ScoresAndAchievementsManager.instance;
-                    _scoresAndAchievementsManagerGooglePlay.CheckForFinished();
+                    ((ScoresAndAchievementsManagerGooglePlay)ScoresAndAchievementsManager.instance).CheckForFinished();
                 }
 
                 // Checked after the polling above, so an error found by CheckForFinished is shown
