@@ -33,18 +33,18 @@ public class ScoresGraph : FSpacer, FSingleTouchableInterface, FCapturedTouchabl
 		int recentScoreIdx = Stats.instance.recentScoreIdx;
 		for (int i = 0; i < Stats.instance.recentScores.Length; i++)
 		{
-			if ((float)Stats.instance.recentScores[i] > maxScore)
+			if (Stats.instance.recentScores[i] > maxScore)
 			{
 				maxScore = Stats.instance.recentScores[i];
 			}
 			if (Stats.instance.recentScores[i] >= 0)
 			{
-				averageScore += (float)Stats.instance.recentScores[i];
+				averageScore += Stats.instance.recentScores[i];
 				scoreCount++;
 			}
 		}
 		// With no scores of 0 or more, this divides by zero and gives NaN.
-		averageScore /= (float)scoreCount;
+		averageScore /= scoreCount;
 		// With no recent scores, one full-width bar slot and a 500 scale are used.
 		if (recentScoreIdx == 0)
 		{
@@ -54,23 +54,23 @@ public class ScoresGraph : FSpacer, FSingleTouchableInterface, FCapturedTouchabl
 		}
 		// Bar width is floored and the graph width shrunk to a whole number of bars; 300 wide with
 		// 7 scores gives 42-wide bars and a 294 width.
-		_barWidth = Mathf.Floor(width / (float)recentScoreIdx);
-		width = _barWidth * (float)recentScoreIdx;
-		float left = (0f - width) * .5f;
-		float bottom = (0f - height) * .5f;
+		_barWidth = Mathf.Floor(width / recentScoreIdx);
+		width = _barWidth * recentScoreIdx;
+		float left = -width * .5f;
+		float bottom = -height * .5f;
 		// The scale rounds up to steps of 250 with at most 15 stripes; a 610 top score gives 3
 		// stripes and a 750 maximum.
 		int stripeCount = (int)Mathf.Ceil(maxScore / 250f);
 		stripeCount = Mathf.Min(15, stripeCount);
-		maxScore = (float)(250 * stripeCount);
-		float stripeHeight = height / (float)stripeCount;
+		maxScore = 250 * stripeCount;
+		float stripeHeight = height / stripeCount;
 		for (int j = 0; j < stripeCount; j++)
 		{
 			FSprite stripe = new FSprite("Blank");
 			stripe.width = width;
 			stripe.height = stripeHeight;
 			stripe.x = 0f;
-			stripe.y = bottom + (float)j * stripeHeight + stripeHeight * .5f;
+			stripe.y = bottom + j * stripeHeight + stripeHeight * .5f;
 			stripe.color = Color.black;
 			stripe.alpha = ((j % 2 != 0) ? 0.15f : 0.1f);
 			AddChild(stripe);
@@ -85,13 +85,13 @@ public class ScoresGraph : FSpacer, FSingleTouchableInterface, FCapturedTouchabl
 				{
 					continue;
 				}
-				float ratio = (float)score / maxScore;
+				float ratio = score / maxScore;
 				FSprite bar = new FSprite("Blank");
 				bar.color = Defines.graphColor;
 				bar.width = _barWidth - 2f;
 				bar.height = (int)(height * ratio - 4f);
 				bar.height = Math.Max(1f, bar.height);
-				bar.x = left + (float)k * _barWidth + _barWidth * .5f + 1f;
+				bar.x = left + k * _barWidth + _barWidth * .5f + 1f;
 				bar.y = bottom + bar.height * .5f + 2f;
 				AddChild(bar);
 				_bars.Add(bar);
@@ -116,14 +116,14 @@ public class ScoresGraph : FSpacer, FSingleTouchableInterface, FCapturedTouchabl
 		xAxis.color = Defines.graphColor;
 		xAxis.width = width + lineWidth;
 		xAxis.height = lineWidth;
-		xAxis.x = (0f - lineWidth) * .5f;
-		xAxis.y = (0f - height) * .5f;
+		xAxis.x = -lineWidth * .5f;
+		xAxis.y = -height * .5f;
 		AddChild(xAxis);
 		FSprite yAxis = new FSprite("Blank");
 		yAxis.color = Defines.graphColor;
 		yAxis.width = lineWidth;
 		yAxis.height = height;
-		yAxis.x = (0f - width) * .5f;
+		yAxis.x = -width * .5f;
 		AddChild(yAxis);
 		NMLabel maxLabel = new NMLabel(Defines.font, string.Empty + maxScore.ToString("#,##0"), Defines.textFontSizeSmall);
 		maxLabel.alpha = 0.5f;
