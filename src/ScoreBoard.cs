@@ -137,22 +137,22 @@ public class ScoreBoard : FSpacer
 		_background.alpha = 0f;
 		_background.width = 230f;
 		_background.height = height;
-		base.AddStaticChild(_background);
+		AddStaticChild(_background);
 		_background.MoveToBack();
-		FAtlasElement elementWithName = Futile.atlasManager.GetElementWithName("Progress_Bar");
-		_bar = new FSliceSprite("Progress_Bar", Futile.screen.width * .5f, elementWithName.sourceSize.y, 0f, 20f, 0f, 20f);
+		FAtlasElement barElement = Futile.atlasManager.GetElementWithName("Progress_Bar");
+		_bar = new FSliceSprite("Progress_Bar", Futile.screen.width * .5f, barElement.sourceSize.y, 0f, 20f, 0f, 20f);
 		_bar.color = Defines.textColor;
 		_bar.y = 20f;
-		base.AddStaticChild(_bar);
+		AddStaticChild(_bar);
 		_recordMarker = new FSprite("Blank");
 		_recordMarker.color = Defines.textColor;
 		_recordMarker.width = 4f;
 		_recordMarker.height = 0f;
 		_recordMarker.y = _bar.y;
-		base.AddStaticChild(_recordMarker);
+		AddStaticChild(_recordMarker);
 		_hand = new FSprite("Hand_Small");
 		_hand.y = 8f;
-		base.AddStaticChild(_hand);
+		AddStaticChild(_hand);
 		_hiddenY = Futile.screen.halfHeight + height * .5f + 30f;
 		_gameY = Futile.screen.halfHeight - height * .5f - Defines.GUI_SPACING * 4f;
 		// Depends on DiamondBar and Monster already being placed when the singleton is first
@@ -166,16 +166,16 @@ public class ScoreBoard : FSpacer
 		{
 			_buttonShare = new FButtonScale("Button_Share", 10f);
 			_buttonShare.SetColors(Defines.textColor, Defines.headerTextColor);
-			_buttonShare.x = 0f - _background.width * .5f + _buttonShare.sprite.width * .5f + Defines.GUI_SPACING * 5f;
+			_buttonShare.x = -_background.width * .5f + _buttonShare.sprite.width * .5f + Defines.GUI_SPACING * 5f;
 			_buttonShare.y = _scoreLabel.y;
 			_buttonShare.scale = 0f;
 			_buttonShare.alpha = 0.25f;
-			base.AddStaticChild(_buttonShare);
+			AddStaticChild(_buttonShare);
 			_buttonShare.SignalRelease += delegate
 			{
-				if (this.SharePressed != null)
+				if (SharePressed != null)
 				{
-					this.SharePressed();
+					SharePressed();
 				}
 			};
 		}
@@ -345,7 +345,7 @@ public class ScoreBoard : FSpacer
 		ratio = Mathf.Clamp01(ratio);
 		// Maps the ratio inside a 3-unit inset at each end plus a 4-unit offset; for a 200-wide
 		// bar at ratio 0.5 this gives -100 + 3 + 97 + 4 = 4.
-		float markerX = (0f - _bar.width) * .5f + 3f + (_bar.width - 6f) * ratio + 4f;
+		float markerX = -_bar.width * .5f + 3f + (_bar.width - 6f) * ratio + 4f;
 		// Slide the marker only when it is already fully shown; otherwise jump there while it
 		// grows.
 		if (_recordMarker.height >= _bar.height)
@@ -438,9 +438,9 @@ public class ScoreBoard : FSpacer
 				_bumpProgress = 0f;
 			}
 		}
-		float ratio = (float)_displayedScore / _maxScore;
+		float ratio = _displayedScore / _maxScore;
 		ratio = Mathf.Clamp01(ratio);
-		float handX = (0f - _bar.width) * .5f + 3f + (_bar.width - 6f) * ratio + 4f;
+		float handX = -_bar.width * .5f + 3f + (_bar.width - 6f) * ratio + 4f;
 		if (_hand.x > handX)
 		{
 			// Moves back quickly when the score drops, and eases forward slowly when it rises.
@@ -484,7 +484,7 @@ public class ScoreBoard : FSpacer
 		{
 			_bumpProgress += Core.time * 7.5f;
 			// One half sine wave over about 0.13 seconds, peaking at 1.25 scale.
-			_scoreLabel.scale = 1f + Mathf.Sin(_bumpProgress * 3.14159274f) * 0.25f;
+			_scoreLabel.scale = 1f + Mathf.Sin(_bumpProgress * Mathf.PI) * 0.25f;
 			if (_bumpProgress >= 1f)
 			{
 				_scoreLabel.scale = 1f;
