@@ -247,9 +247,9 @@ public class DialogUnlock : DialogMmmFingers2
 				// the icon and format the price into the "OPEN" text.
 				if(Settings.instance.language.Equals("Spanish") || Settings.instance.language.Equals("Spanish_Spain") || Settings.instance.language.Equals("French"))
 				{	
-					NMLabel test = new NMLabel(Defines.font,TextManager.GetInstance().GetText("OPEN"),Defines.buttonFontSize,-1,-1);
-					test.color = Defines.buttonTextColor;
-					unlockSpacer.AddChild(test);
+					NMLabel openLabel = new NMLabel(Defines.font,TextManager.GetInstance().GetText("OPEN"),Defines.buttonFontSize,-1,-1);
+					openLabel.color = Defines.buttonTextColor;
+					unlockSpacer.AddChild(openLabel);
 				
 					FSprite icon = new FSprite("Diamond_Small");
 					unlockSpacer.AddChild(icon);
@@ -263,9 +263,9 @@ public class DialogUnlock : DialogMmmFingers2
 					FSprite icon = new FSprite("Diamond_Small");
 					unlockSpacer.AddChild(icon);
 				
-					NMLabel test = new NMLabel(Defines.font,string.Format(TextManager.GetInstance().GetText("OPEN"),TrailData.instance.FindLowestPriceForLockedTrail()),Defines.buttonFontSize,-1,-1);
-					test.color = Defines.buttonTextColor;
-					unlockSpacer.AddChild(test);
+					NMLabel openLabel = new NMLabel(Defines.font,string.Format(TextManager.GetInstance().GetText("OPEN"),TrailData.instance.FindLowestPriceForLockedTrail()),Defines.buttonFontSize,-1,-1);
+					openLabel.color = Defines.buttonTextColor;
+					unlockSpacer.AddChild(openLabel);
 				}
 				
 				unlockSpacer.UpdatePositions();
@@ -375,7 +375,7 @@ public class DialogUnlock : DialogMmmFingers2
 			
 			if(_buttonClose != null)
 			{
-				Stats.instance.diamondsBalance -= (int)_trailInfo.price;
+				Stats.instance.diamondsBalance -= _trailInfo.price;
 			}
 			
 			// Reset counter for unlock button ignored in a row
