@@ -26,7 +26,7 @@ public class DialogStats : DialogMmmFingers2 {
 		// UpdatePositions after all four medals are added.
 		spacerMedals.autoUpdate = false;
 		bool anyMedalsAvailable = false;
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < Ranks.NrOfRanks; i++) {
 			int rankState = Stats.instance.DetermineRankState(i);
 			Medal medal = new Medal(i, rankState);
 			int medalsCollected = Stats.instance.medalsCollected[i];
@@ -36,7 +36,7 @@ public class DialogStats : DialogMmmFingers2 {
 			}
 			
 			// A medal sparkles once its count reaches rankStatesValues[1].
-			if (medalsCollected >= Medal.rankStatesValues[1]) {
+			if (medalsCollected >= Medal.rankStatesValues[Rank_States.Cleared]) {
 				medal.Sparkle();
 			}
 			spacerMedals.AddChild(medal);

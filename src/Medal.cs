@@ -92,7 +92,7 @@ public class Medal : FSpacer {
 		if(rankState < Rank_States.Cleared) {
 			int collected = Stats.instance.medalsCollected[rank];
 			// E.g. 37 collected gives 0.37, shown as 37%.
-			float progress = (float)collected / (float)Medal.rankStatesValues[Rank_States.Cleared];
+			float progress = (float)collected / Medal.rankStatesValues[Rank_States.Cleared];
 
 			_medal.color = Color.black;
 			_medal.alpha = 0.5f;
