@@ -10,11 +10,11 @@ public class LoadingPage : Page
 
 	public LoadingPage() : base(PageTypes.LoadingPage)
 	{
-		var whiteElement = new FSprite(Futile.whiteElement);
-		whiteElement.color = Color.black;
-		whiteElement.width = Futile.screen.width;
-		whiteElement.height = Futile.screen.height;
-		AddChild(whiteElement);
+		var background = new FSprite(Futile.whiteElement);
+		background.color = Color.black;
+		background.width = Futile.screen.width;
+		background.height = Futile.screen.height;
+		AddChild(background);
 		var spacer = new FSpacer(FSpacerType.Horizontal, false);
 		spacer.spacing = Defines.GUI_SPACING * 4f;
 		spacer.UpdatePositions();
@@ -32,7 +32,7 @@ public class LoadingPage : Page
 		// An empty language setting keeps whatever language the text manager already holds.
 		if (!Settings.instance.language.Equals(string.Empty))
 		{
-			TextManager.GetInstance().LoadLanguage(Settings.instance.language);
+			textManager.LoadLanguage(Settings.instance.language);
 			Defines.SetupLanguage(Settings.instance.language);
 		}
 		Futile.atlasManager.LoadAtlas("Atlases/Game");
@@ -46,9 +46,9 @@ public class LoadingPage : Page
 		LocalAchievements.instance.Load();
 		FreeGiftManager.instance.Load();
 		int lastVersionPlayed = 0;
-		if (PlayerPrefs.HasKey("Last_version_played"))
+		if (PlayerPrefs.HasKey(_key_last_version_played))
 		{
-			lastVersionPlayed = PlayerPrefs.GetInt("Last_version_played");
+			lastVersionPlayed = PlayerPrefs.GetInt(_key_last_version_played);
 		}
 		// Saves with no last-played key count as version 0, so a fresh install also resets
 		// everything; any saved version below 20 is wiped.
@@ -66,11 +66,11 @@ public class LoadingPage : Page
 		// Volume is set after the loads and the reset above so it reflects the saved setting.
 		SoundPlayer.instance.SetVolume("Sound FXs", (!Settings.instance.soundFxOn) ? 0f : 1f);
 		// Written after the reset check so the next launch no longer sees an old version.
-		PlayerPrefs.SetInt("Last_version_played", 32);
+		PlayerPrefs.SetInt(_key_last_version_played, 32);
 		// The first-played key is only set once and never overwritten.
-		if (!PlayerPrefs.HasKey("First_version_played"))
+		if (!PlayerPrefs.HasKey(_key_first_version_played))
 		{
-			PlayerPrefs.SetInt("First_version_played", 32);
+			PlayerPrefs.SetInt(_key_first_version_played, 32);
 		}
 		PlayerPrefs.Save();
 		_loaded = true;
