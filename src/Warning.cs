@@ -17,16 +17,16 @@ public class Warning : FContainer
 		// Must run before the label position and spacer size are read for the backgrounds below.
 		_spacer.UpdatePositions();
 		
-		FSprite fSprite = new FSprite("Blank");
-		fSprite.color = RXColor.GetColorFromHex(11866159);
-		fSprite.x = infoLabel.x;
-		fSprite.y = infoLabel.y;
-		fSprite.width = infoLabel.width + Defines.GUI_SPACING*2.0f;
-		fSprite.height = infoLabel.height + Defines.GUI_SPACING*2.0f;
-		_spacer.AddStaticChild(fSprite);
+		FSprite labelFill = new FSprite("Blank");
+		labelFill.color = RXColor.GetColorFromHex(0xB5102F);
+		labelFill.x = infoLabel.x;
+		labelFill.y = infoLabel.y;
+		labelFill.width = infoLabel.width + Defines.GUI_SPACING*2.0f;
+		labelFill.height = infoLabel.height + Defines.GUI_SPACING*2.0f;
+		_spacer.AddStaticChild(labelFill);
 		// The fill goes behind the label. The slice added later is moved back too, so it ends up
 		// behind the fill.
-		fSprite.MoveToBack();
+		labelFill.MoveToBack();
 		
 		// Padding of two spacings on each side of the laid-out content.
 		FSliceSprite slice9 = new FSliceSprite("Warning_Background", _spacer.width + Defines.GUI_SPACING*4.0f, _spacer.height + Defines.GUI_SPACING*4.0f,
