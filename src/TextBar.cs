@@ -16,9 +16,9 @@ public class TextBar : FSpacer
 
 	private FSpacer _textSpacer;
 
-	private NMLabel _label1;
+	private NMLabel _labelHeader;
 
-	private NMLabel _label2;
+	private NMLabel _labelText;
 
 	private FSprite _badge;
 
@@ -36,7 +36,7 @@ public class TextBar : FSpacer
 
 	private float _progress;
 
-	public TextBar(string text1, string text2, string badgeElement, Color backgroundColor, Color textColor, float delay)
+	public TextBar(string header, string text, string badgeElement, Color backgroundColor, Color textColor, float delay)
 		: base(FSpacerType.Vertical)
 	{
 		_background = new FSliceSprite("Bar", Futile.screen.width, 100f, 10f, 10f, 10f, 10f);
@@ -55,29 +55,29 @@ public class TextBar : FSpacer
 			_badge = new FSprite(badgeElement);
 			headerSpacer.AddChild(_badge);
 		}
-		_label1 = new NMLabel(Defines.font, text1, Defines.textFontSize);
-		_label1.color = textColor;
-		headerSpacer.AddChild(_label1);
+		_labelHeader = new NMLabel(Defines.font, header, Defines.textFontSize);
+		_labelHeader.color = textColor;
+		headerSpacer.AddChild(_labelHeader);
 		headerSpacer.UpdatePositions();
 		_textSpacer.AddChild(headerSpacer);
-		if (text2 != null)
+		if (text != null)
 		{
-			_label2 = new NMLabel(Defines.font, text2, Defines.textFontSizeBig);
-			_label2.color = textColor;
-			_textSpacer.AddChild(_label2);
+			_labelText = new NMLabel(Defines.font, text, Defines.textFontSizeBig);
+			_labelText.color = textColor;
+			_textSpacer.AddChild(_labelText);
 		}
 		_textSpacer.UpdatePositions();
 		// The bar opens from a near-zero height up to the text height.
 		_backgroundStartHeight = 0.7f;
 		_backgroundEndHeight = _textSpacer.height;
-		_textStartX = 0f - Futile.screen.width;
+		_textStartX = -Futile.screen.width;
 		_textX = 0f;
 		_textEndX = Futile.screen.width;
 		// Twice the game width so the tilted bar still spans the screen.
 		_background.width = Core.gameWidth * 2f;
 		_background.height = 0f;
 		_background.alpha = 0f;
-		_textSpacer.x = 0f - Futile.screen.width;
+		_textSpacer.x = -Futile.screen.width;
 		UpdatePositions();
 		width = _background.width;
 		height = _textSpacer.height;
