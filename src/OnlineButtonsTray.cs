@@ -17,7 +17,7 @@ public class OnlineButtonsTray : FContainer
 	private OnlineButtonsTrayStates _state;
 	private float _progress;
 	private FSliceSprite _background;
-	private float _backgroundWidthHeight;
+	private float _backgroundWidth;
 	private FSpacer _spacer;
 	
 	private FButtonScale _buttonLeaderboard;
@@ -70,7 +70,7 @@ public class OnlineButtonsTray : FContainer
 		_buttonAchievents.alpha = 0;
 		
 		//Get background width
-		_backgroundWidthHeight = _spacer.width - 20;
+		_backgroundWidth = _spacer.width - 20;
 		
 		_background.width = 0;
 		// The backing is 10 shorter than the button art so the buttons overhang it.
@@ -104,7 +104,7 @@ public class OnlineButtonsTray : FContainer
 			case OnlineButtonsTrayStates.Appearing:
 				// Progress grows 3 per second, so each transition lasts about a third of a second.
 				_progress += Core.time * 3;
-				_background.width = NMMath.Lerp_ease(0, _backgroundWidthHeight, _progress, EaseMethods.easeMethodInOutSine);
+				_background.width = NMMath.Lerp_ease(0, _backgroundWidth, _progress, EaseMethods.easeMethodInOutSine);
 				_background.alpha = NMMath.Lerp_ease(0, 0.2f, _progress, EaseMethods.easeMethodOutQuint);
 				
 				if (_progress > 0.5f)
@@ -130,7 +130,7 @@ public class OnlineButtonsTray : FContainer
 				break;
 			case OnlineButtonsTrayStates.Disappearing:
 				_progress += Core.time * 3;
-				_background.width = NMMath.Lerp_ease(_backgroundWidthHeight, 0, _progress, EaseMethods.easeMethodInOutSine);
+				_background.width = NMMath.Lerp_ease(_backgroundWidth, 0, _progress, EaseMethods.easeMethodInOutSine);
 				_background.alpha = NMMath.Lerp_ease(0.2f, 0, _progress, EaseMethods.easeMethodOutQuint);
 				
 				// Buttons fade out over the first half: progress 0.25 gives alpha 0.5, and from

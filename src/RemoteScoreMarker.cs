@@ -60,33 +60,33 @@ public class RemoteScoreMarker : FContainer
 
         rotation = NMRandom.Range(-10, 10);
 
-        int randColor = 0;
+        int colorIndex = 0;
 
         switch(Settings.instance.splatterColor)
         {
             case 0:
-                randColor = 0;
+                colorIndex = 0;
                 break;
             case 1:
-                randColor = 1;
+                colorIndex = 1;
                 break;
             case 2:
-                randColor = 2;
+                colorIndex = 2;
                 break;
             case 3:
-                randColor = 3;
+                colorIndex = 3;
                 break;
             case 4:
-                randColor = 4;
+                colorIndex = 4;
                 break;
             case 5:
                 // Mode 5 derives the colour from position, so each marker gets a steady but varied
                 // colour; RXMath.Mod keeps negative sums in range.
-                randColor = (int)x + (int)y;
+                colorIndex = (int)x + (int)y;
                 break;
         }
 
-        _splatter.color = Defines.SPLATTER_COLORS[RXMath.Mod(randColor, Defines.SPLATTER_COLORS.Length)];
+        _splatter.color = Defines.SPLATTER_COLORS[RXMath.Mod(colorIndex, Defines.SPLATTER_COLORS.Length)];
     }
 
     public float height
