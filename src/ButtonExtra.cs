@@ -198,9 +198,9 @@ public class ButtonExtra : FSpacer
                 } else if(Settings.instance.language.Equals ("Japanese")){
                         _content.AddChild (_text);
                         _content.AddChild (diamondToGo);
-                    NMLabel num1 = new NMLabel (Defines.font, "：", Defines.buttonExtraFontSize);
-                    num1.color = Defines.textColor;
-                    _content.AddChild (num1);
+                    NMLabel colon = new NMLabel (Defines.font, "：", Defines.buttonExtraFontSize);
+                    colon.color = Defines.textColor;
+                    _content.AddChild (colon);
                         _content.AddChild (number2);
                 } else {
                         _content.AddChild (number2);

@@ -105,9 +105,9 @@ public class DialogLanguage : DialogMmmFingers2
 		{
 			button.UpdateWidth(_maxWidth);
 		}
-		foreach (FSpacer _spacer in spacerList)
+		foreach (FSpacer rowSpacer in spacerList)
 		{
-			_spacer.UpdatePositions();
+			rowSpacer.UpdatePositions();
 		}
 
 	}

@@ -104,14 +104,14 @@ public class DialogSecretSettings : DialogMmmFingers2
 		{
 			// Reset asks for confirmation; the confirmation dialog is a child of this one and
 			// removes itself when closed.
-			Dialog _dialog = new DialogYesNo(TextManager.GetInstance().GetText("RESET_HEADER"), TextManager.GetInstance().GetText("RESET_ARE_YOU_SURE"), TextManager.GetInstance().GetText("YES"), TextManager.GetInstance().GetText("NO"));
-			_dialog.Show(DialogAnimations.SlideDown);
-			AddChild(_dialog);
-			_dialog.DialogClosed += delegate(Dialog dialog)
+			Dialog confirmDialog = new DialogYesNo(TextManager.GetInstance().GetText("RESET_HEADER"), TextManager.GetInstance().GetText("RESET_ARE_YOU_SURE"), TextManager.GetInstance().GetText("YES"), TextManager.GetInstance().GetText("NO"));
+			confirmDialog.Show(DialogAnimations.SlideDown);
+			AddChild(confirmDialog);
+			confirmDialog.DialogClosed += delegate(Dialog dialog)
 			{
 	        	// Only the "Yes" button data resets anything; any other close just dismisses the
 	        	// prompt.
-	        	if ("Yes".Equals(_dialog.lastPressedButtonData))
+	        	if ("Yes".Equals(confirmDialog.lastPressedButtonData))
 				{
 					// Every manager with saved progress or settings is reset, including the saved
 					// language.
