@@ -174,9 +174,7 @@ public class Dialog : FContainer
             scaleY = Futile.screen.height / height;
         }
 
-        float scaleXY = Mathf.Min(scaleX, scaleY);
-
-        this.scale = scaleXY; 
+        this.scale = Mathf.Min(scaleX, scaleY);
     }
 	
 	public virtual void Show(DialogAnimations animation)

@@ -68,11 +68,11 @@ public class DialogMmmFingers2 : Dialog, FSingleTouchableInterface, FCapturedTou
 	
 	protected FSprite CreateDummy(float height)
 	{
-		FSprite labelSprite = new FSprite("Blank");
-		labelSprite.height = height;
-		labelSprite.alpha = 0.0f;
+		FSprite dummy = new FSprite("Blank");
+		dummy.height = height;
+		dummy.alpha = 0.0f;
 		
-		return labelSprite;
+		return dummy;
 	}
 
 	protected FSprite AddLine(float length)
@@ -91,14 +91,12 @@ public class DialogMmmFingers2 : Dialog, FSingleTouchableInterface, FCapturedTou
 	
 	protected NMButton CreateButton(string text)
 	{
-		NMButton button = NMButton.CreateWithLabel("Button", Defines.font, Defines.buttonFontSize, Defines.buttonTextColor, text, Defines.buttonTextOffset, true, 10.0f);
-		return button;
+		return NMButton.CreateWithLabel("Button", Defines.font, Defines.buttonFontSize, Defines.buttonTextColor, text, Defines.buttonTextOffset, true, 10.0f);
 	}
 
 	protected NMButton CreateButtonWithBadge(string text, string badgeElementName, float spacing = 10.0f)
 	{
-		NMButton button = NMButton.CreateWithLabelAndBadge("Button", Defines.font, Defines.buttonFontSize, Defines.buttonTextColor, text, badgeElementName, Defines.buttonTextOffset, new Vector2(0.0f, 2.0f), spacing);
-		return button;
+		return NMButton.CreateWithLabelAndBadge("Button", Defines.font, Defines.buttonFontSize, Defines.buttonTextColor, text, badgeElementName, Defines.buttonTextOffset, new Vector2(0.0f, 2.0f), spacing);
 	}
 
 	protected void AddCornerCloseButton(bool addLeft = true)
