@@ -117,7 +117,7 @@ public class TutorialHand : FContainer
 		{
 			// The rings are spaced a third of a cycle apart. At progress 0.8 the offsets are 0.8,
 			// 0.1333 and 0.4666.
-			progressOffset = _handTouchesProgress + (float)i*0.3333f;
+			progressOffset = _handTouchesProgress + i*0.3333f;
 			if(progressOffset > 1.0f)
 			{
 				progressOffset -= 1.0f;
