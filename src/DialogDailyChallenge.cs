@@ -379,7 +379,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
             }
             else
             {
-                _buttonPlayDiamonds = CreateButtonWithBadge("x" + 20 + " " + TextManager.GetInstance().GetText("RETRY"), "Diamond_Small");
+                _buttonPlayDiamonds = CreateButtonWithBadge("x" + Defines.DIAMONDS_COST_FIRST_RETRY + " " + TextManager.GetInstance().GetText("RETRY"), "Diamond_Small");
                 _playButtonsSpacer.AddChild(_buttonPlayDiamonds);
             
                 if (AdsManager.instance.DailyRetryAdAvailable())
@@ -395,11 +395,11 @@ public class DialogDailyChallenge : DialogMmmFingers2
 
             if (PlayerPrefs.GetInt("HasMadeRemoveAdsPurchase") == 1)
             {
-                costs = 50;
+                costs = Defines.DIAMONDS_COST_SECOND_RETRY_NO_ADS;
             }
             else
             {
-                costs = 100;
+                costs = Defines.DIAMONDS_COST_SECOND_RETRY;
             }
 
             _buttonPlayDiamonds = CreateButtonWithBadge("x" + costs + " " + TextManager.GetInstance().GetText("RETRY"), "Diamond_Small");
@@ -531,7 +531,7 @@ public class DialogDailyChallenge : DialogMmmFingers2
         }
         else if (button == _buttonPlayDiamonds)
         {
-            int diamonds = 20;
+            int diamonds = Defines.DIAMONDS_COST_FIRST_RETRY;
 
             // The cost must match the one shown on the button in CreatePlayButtons: 20 on the
             // second try, then 50 or 100.
@@ -539,11 +539,11 @@ public class DialogDailyChallenge : DialogMmmFingers2
             {
                 if (PlayerPrefs.GetInt("HasMadeRemoveAdsPurchase") == 1)
                 {
-                    diamonds = 50;
+                    diamonds = Defines.DIAMONDS_COST_SECOND_RETRY_NO_ADS;
                 }
                 else
                 {
-                    diamonds = 100;
+                    diamonds = Defines.DIAMONDS_COST_SECOND_RETRY;
                 }
             }
 
