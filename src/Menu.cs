@@ -247,8 +247,8 @@ public class Menu : FContainer
         {
             if (SocialManager.instance.shareResult == ShareResult.Succes)
             {
-                ReplaceExtraButton(ButtonExtraTypes.ShareWithReward, ButtonExtraTypes.VideoReward, 10);
-                GiveVideoGift(10);
+                ReplaceExtraButton(ButtonExtraTypes.ShareWithReward, ButtonExtraTypes.VideoReward, Defines.DIAMONDS_PER_SHARE);
+                GiveVideoGift(Defines.DIAMONDS_PER_SHARE);
             }
             else
             {
