@@ -281,12 +281,12 @@ public class DialogSettings : DialogMmmFingers2 {
 			UpdateHapticButton(true);
 		} else if (button == _buttonNextSplatterColor) {
 			// RXMath.Mod wraps the index around the six colours. 5 + 1 gives 0, and 0 - 1 gives 5
-			// rather than -1. The 6 must match the cases in UpdateSplatterColor.
-			Settings.instance.splatterColor = RXMath.Mod(Settings.instance.splatterColor + 1, 6);
+			// rather than -1. The count must match the cases in UpdateSplatterColor.
+			Settings.instance.splatterColor = RXMath.Mod(Settings.instance.splatterColor + 1, SplatterColors.nrOfSplatterColors);
 			Settings.instance.Save();
 			UpdateSplatterColor();
 		} else if (button == _buttonPrevSplatterColor) {
-			Settings.instance.splatterColor = RXMath.Mod(Settings.instance.splatterColor - 1, 6);
+			Settings.instance.splatterColor = RXMath.Mod(Settings.instance.splatterColor - 1, SplatterColors.nrOfSplatterColors);
 			Settings.instance.Save();
 			UpdateSplatterColor();
 		} else if (button == _buttonRemoveAds) {
@@ -416,22 +416,22 @@ public class DialogSettings : DialogMmmFingers2 {
 	
 	private void UpdateSplatterColor() {
 		switch (Settings.instance.splatterColor) {
-			case 0:
+			case SplatterColors.Red:
 				_labelSplatterColor.text = TextManager.GetInstance().GetText("RED");
 				break;
-			case 1:
+			case SplatterColors.Green:
 				_labelSplatterColor.text = TextManager.GetInstance().GetText("GREEN");
 				break;
-			case 2:
+			case SplatterColors.Blue:
 				_labelSplatterColor.text = TextManager.GetInstance().GetText("BLUE");
 				break;
-			case 3:
+			case SplatterColors.Yellow:
 				_labelSplatterColor.text = TextManager.GetInstance().GetText("YELLOW");
 				break;
-			case 4:
+			case SplatterColors.Purple:
 				_labelSplatterColor.text = TextManager.GetInstance().GetText("PURPLE");
 				break;
-			case 5:
+			case SplatterColors.Rainbow:
 				_labelSplatterColor.text = TextManager.GetInstance().GetText("RAINBOW");
 				break;
 		}
