@@ -402,7 +402,7 @@ public class ScoreBoard : FSpacer
 		int rank = Stats.instance.DetermineRankFromScore(Stats.instance.scoreLast);
 		if (rank >= 0)
 		{
-			_medal = new Medal(rank, 2, true);
+			_medal = new Medal(rank, Rank_States.Complete, true);
 			_medal.x = _background.width * .5f - _medal.width * .5f;
 			_medal.y = _scoreLabel.y + 4f;
 			_medal.AddBanner(Stats.instance.medalsCollected[rank], Stats.instance.DetermineRankState(rank), false);

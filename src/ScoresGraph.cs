@@ -98,7 +98,7 @@ public class ScoresGraph : FSpacer, FSingleTouchableInterface, FCapturedTouchabl
 				int rank = Stats.instance.DetermineRankFromScore(score);
 				if (rank >= 0)
 				{
-					Medal medal = new Medal(rank, 1);
+					Medal medal = new Medal(rank, Rank_States.Cleared);
 					medal.scale = 0.4f;
 					medal.x = bar.x;
 					medal.y = bar.y + bar.height * .5f - medal.height * medal.scale * .5f - Defines.GUI_SPACING;
