@@ -356,7 +356,7 @@ public class ButtonExtra : FSpacer
         {
             // The content and icon go back to their resting places, which a close may have slid
             // them out of.
-            this.scaleY = 1f;
+            scaleY = 1f;
             _content.x = _contentX;
             if (_button != null)
             {
@@ -366,7 +366,7 @@ public class ButtonExtra : FSpacer
         }
         else
         {
-            this.scaleY = 0f;
+            scaleY = 0f;
             _progress = delay;
             _state = ButtonExtraStates.DelayForOpen;
             if (_shine != null)
@@ -383,12 +383,12 @@ public class ButtonExtra : FSpacer
     {
         if (instant)
         {
-            this.scaleY = 0f;
+            scaleY = 0f;
             _state = ButtonExtraStates.Closed;
         }
         else
         {
-            this.scaleY = 1f;
+            scaleY = 1f;
             _progress = delay;
             _state = ButtonExtraStates.DelayForClose;
         }
@@ -498,7 +498,7 @@ public class ButtonExtra : FSpacer
                 // EaseOutBack overshoots past 1 near the end, so the slide briefly passes its
                 // resting x before settling.
                 float easeOut = NMMath.EaseOutBack(_progress);
-                this.scaleY = Mathf.Sin(NMMath.Lerp(0, Mathf.PI * 0.5f * easeOut, easeOut));
+                scaleY = Mathf.Sin(NMMath.Lerp(0, Mathf.PI * 0.5f * easeOut, easeOut));
 
                 _content.x = NMMath.Lerp(_contentX - Futile.screen.width, _contentX, easeOut);
                 if (_button != null)
@@ -508,7 +508,7 @@ public class ButtonExtra : FSpacer
 
                 if (_progress >= 1)
                 {
-                    this.scaleY = 1f;
+                    scaleY = 1f;
                     _state = ButtonExtraStates.Open;
                 }
                 break;
@@ -517,7 +517,7 @@ public class ButtonExtra : FSpacer
                 // The closing reuses the opening easing with its progress reversed, and slides out
                 // to the right instead of the left.
                 float easeIn = NMMath.EaseOutBack(1f - _progress);
-                this.scaleY = Mathf.Sin(NMMath.Lerp(0, Mathf.PI * 0.5f * easeIn, easeIn));
+                scaleY = Mathf.Sin(NMMath.Lerp(0, Mathf.PI * 0.5f * easeIn, easeIn));
 
                 _content.x = NMMath.Lerp(_contentX + Futile.screen.width, _contentX, easeIn);
                 if (_button != null)
@@ -527,7 +527,7 @@ public class ButtonExtra : FSpacer
 
                 if (_progress >= 1)
                 {
-                    this.scaleY = 0f;
+                    scaleY = 0f;
                     _state = ButtonExtraStates.Closed;
                 }
                 break;

@@ -133,7 +133,7 @@ public class Menu : FContainer
         ButtonExtra buttonExtra = new ButtonExtra(buttonExtraType, amount);
         _extraButtonSpacer.AddChild(buttonExtra);
         _activeExtraButtons.Add(buttonExtra);
-        buttonExtra.ButtonExtraPressed += this.HandleButtonExtraPressed;
+        buttonExtra.ButtonExtraPressed += HandleButtonExtraPressed;
     }
 
     /// <summary>
@@ -147,7 +147,7 @@ public class Menu : FContainer
         {
             if (buttonExtra.buttonExtraType == buttonExtraType)
             {
-                buttonExtra.ButtonExtraPressed -= this.HandleButtonExtraPressed;
+                buttonExtra.ButtonExtraPressed -= HandleButtonExtraPressed;
                 Go.to(buttonExtra, 0.1f, new TweenConfig().floatProp("scaleY", 0.0f));
                 _activeExtraButtons.Remove(buttonExtra);
                 break;
@@ -173,7 +173,7 @@ public class Menu : FContainer
                 _activeExtraButtons.Add(newButtonExtra);
                 newButtonExtra.Open(false, 0.25f);
 
-                buttonExtra.ButtonExtraPressed -= this.HandleButtonExtraPressed;
+                buttonExtra.ButtonExtraPressed -= HandleButtonExtraPressed;
                 Go.to(buttonExtra, 0.1f, new TweenConfig().floatProp("scaleY", 0.0f));
                 _activeExtraButtons.Remove(buttonExtra);
                 break;
@@ -279,7 +279,7 @@ public class Menu : FContainer
 
         foreach (var buttonExtra in _activeExtraButtons)
         {
-            buttonExtra.ButtonExtraPressed -= this.HandleButtonExtraPressed;
+            buttonExtra.ButtonExtraPressed -= HandleButtonExtraPressed;
             Go.to(buttonExtra, 0.1f, new TweenConfig().floatProp("scaleY", 0.0f));
         }
         _activeExtraButtons.Clear();
@@ -339,8 +339,8 @@ public class Menu : FContainer
 
     public void UpdateButtons()
     {
-        this.UpdateDailyChallengeButton();
-        this.UpdateChallengeButton();
+        UpdateDailyChallengeButton();
+        UpdateChallengeButton();
     }
 
     public void StopShines()
@@ -442,7 +442,7 @@ public class Menu : FContainer
                 _challengeButtonTimer = _challengeButtonTimer - Core.time;
                 if (_challengeButtonTimer <= 0.0f)
                 {
-                    this.UpdateDailyChallengeButton();
+                    UpdateDailyChallengeButton();
                     _challengeButtonTimer = 1.0f;
                 }
                 break;

@@ -99,7 +99,7 @@ public class MessageBar : FContainer
 
     public void Destroy()
     {
-        this.RemoveFromContainer();
+        RemoveFromContainer();
         _instance = null;
     }
 
@@ -173,7 +173,7 @@ public class MessageBar : FContainer
                 case MessageStates.Appearing:
                     // Re-adding on each Appearing frame brings the bar back on stage if something
                     // removed it during the delay.
-                    if (this.stage == null)
+                    if (stage == null)
                         MmmFingers2Main.stageTransition.AddChild(this); //Having this here also catched case when in delay and periscope is opened that we also put this back in the stage.
 
                     // The slide in and the slide out both take 0.2 s, from progress times 5.
@@ -229,7 +229,7 @@ public class MessageBar : FContainer
                         // never hands out an entry that is still on screen.
                         _messagePool.PutObject(_message);
                         _message = null;
-                        this.RemoveFromContainer();
+                        RemoveFromContainer();
                     }
                     break;
                 default:
