@@ -138,8 +138,8 @@ public class DialogUnlock : DialogMmmFingers2
 			FSpacer giftSpacer = new FSpacer(FSpacerType.Vertical,false);
 			giftSpacer.spacing = Defines.GUI_SPACING;
 			
-			FSprite icon1 = new FSprite("Diamond");
-			giftSpacer.AddChild(icon1);
+			FSprite diamondIcon = new FSprite("Diamond");
+			giftSpacer.AddChild(diamondIcon);
 			
 			_giftAmount = FreeGiftManager.instance.GetGiftAmount();
 			
