@@ -173,9 +173,7 @@ public class NMMath
 	/// </summary>
 	public static float Lerp_clamp_ease(float a, float b, float t, EaseMethods method)
 	{
-		float et = NMMath.Lerp_ease (a, b, Mathf.Clamp01(t), method);
-
-		return et;
+		return NMMath.Lerp_ease (a, b, Mathf.Clamp01(t), method);
 	}
 
     public static float calcDistance(float x1, float y1, float x2, float y2)
@@ -626,10 +624,10 @@ public class NMMath
     public static Color GetColorFromHex(uint hex)
     {
         uint red = hex >> 16;
-        uint ghreem = (hex - (red << 16)) >> 8;
-        uint blue = (hex - (red << 16) - (ghreem << 8));
+        uint green = (hex - (red << 16)) >> 8;
+        uint blue = (hex - (red << 16) - (green << 8));
 
-        return new UnityEngine.Color(((float)red) / 255.0f, ((float)ghreem) / 255.0f, ((float)blue) / 255.0f);
+        return new UnityEngine.Color(((float)red) / 255.0f, ((float)green) / 255.0f, ((float)blue) / 255.0f);
     }
 
     public static Color MixColors(uint hex1, uint hex2, float progress)
