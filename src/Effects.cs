@@ -17,8 +17,7 @@ public class Effects
 
 	public static NMButton CreateBigButton(string element, string text, string badgeElementName = null)
 	{
-		NMButton result = NMButton.CreateWithLabelAndBadge(element, Defines.font, Defines.buttonFontSize, Defines.buttonTextColor, text, badgeElementName, Defines.buttonTextOffset, UnityEngine.Vector2.zero);
-		return result;
+		return NMButton.CreateWithLabelAndBadge(element, Defines.font, Defines.buttonFontSize, Defines.buttonTextColor, text, badgeElementName, Defines.buttonTextOffset, UnityEngine.Vector2.zero);
 	}
 
 	/// <summary>
@@ -152,11 +151,11 @@ public class Effects
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
 		// maxParticles is an int and particleLifespan is a float, so this is float division.
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// With a duration of 0.01 this is 500 per second, against 5 / 0.5 = 10 for the line above.
 		// The larger value makes all 5 particles come out in the first frames as one burst.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		// Clearing the counters makes a reused emitter restart its burst from zero.
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
@@ -230,11 +229,11 @@ public class Effects
 		e.radialAcceleration = -150f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// 20 / 0.01 = 2000 per second, against 20 / 0.7 ≈ 28.6, so the whole burst is emitted at
 		// once.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
@@ -306,10 +305,10 @@ public class Effects
 		e.radialAcceleration = -150f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// 10 / 0.01 = 1000 per second, against 10 / 1 = 10, so all 10 come out at once.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
@@ -385,10 +384,10 @@ public class Effects
 		e.radialAcceleration = 0f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// 3 / 0.01 = 300 per second, against 3 / 0.75 = 4, so all three appear together.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
@@ -458,11 +457,11 @@ public class Effects
 		e.radialAcceleration = -150f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// 75 / 0.05 = 1500 per second on high quality, or 500 on low. Either way this beats count
 		// / lifespan, so the full count is emitted within the duration.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
@@ -535,10 +534,10 @@ public class Effects
 		e.radialAcceleration = -150f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// 5 / 0.01 = 500 per second, against 5 / 0.4 = 12.5, so all 5 come out at once.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
@@ -610,10 +609,10 @@ public class Effects
 		e.radialAcceleration = -150f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// 1 / 0.01 = 100 per second, so the one particle is emitted immediately.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
@@ -687,12 +686,12 @@ public class Effects
 		e.radialAcceleration = -150f;
 		e.tangentialAccelVariance = 0f;
 		e.tangentialAcceleration = 0f;
-		float val = e.maxParticles / e.particleLifespan;
+		float lifespanRate = e.maxParticles / e.particleLifespan;
 		// With a duration of -1 this is negative, for example 20 / -1 = -20. Max then picks
 		// maxParticles / lifespan, for example 20 / 0.6 ≈ 33.3 per second, which keeps about
 		// maxParticles alive at once. A count of 0 gives a rate of 0.
-		float val2 = e.maxParticles / e.duration;
-		e.emissionRate = UnityEngine.Mathf.Max(val, val2);
+		float durationRate = e.maxParticles / e.duration;
+		e.emissionRate = UnityEngine.Mathf.Max(lifespanRate, durationRate);
 		e.emitCounter = 0f;
 		e.elapsedTime = 0f;
 		e.particleCount = 0;
