@@ -75,10 +75,10 @@ public class Grower : MonsterGizmo
 		// first, so they are not counted twice.
 		while (_teeth.objects.Count > 0)
 		{
-			Tooth temp = _teeth.objects[0];
-			_blinkers.Remove (temp);
-			temp.RemoveFromContainer();
-			_teeth.PutObject(temp);
+			Tooth tooth = _teeth.objects[0];
+			_blinkers.Remove (tooth);
+			tooth.RemoveFromContainer();
+			_teeth.PutObject(tooth);
 		}
 		
 		
@@ -241,13 +241,13 @@ public class Grower : MonsterGizmo
 			
 			_toothContainer.rotation = -rotation;
 			
-			foreach (Tooth tt in _teeth.objects)
+			foreach (Tooth tooth in _teeth.objects)
 			{
 				// The clamp keeps teeth just short of the path end, since tooth offsets reach past
 				// 1 - 0.1.
-				float offset = Mathf.Clamp(_positionOffset + tt.offset, 0, 0.99f);
-				tt.SetPosition(parent.CalcPosition(offset) - pos);
-				tt.rotation = parent.CalcAngle(offset);
+				float offset = Mathf.Clamp(_positionOffset + tooth.offset, 0, 0.99f);
+				tooth.SetPosition(parent.CalcPosition(offset) - pos);
+				tooth.rotation = parent.CalcAngle(offset);
 			}
 		}
 	}
