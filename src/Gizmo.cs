@@ -94,58 +94,58 @@ public class Gizmo : FContainer
     /// </summary>
     protected float CalcValue(float minValue, float maxValue, float speed, float offset, PathMotionTypes motionType)
     {
-        float val = 0.0f;
+        float fraction = 0.0f;
 
         switch (motionType)
         {
             case PathMotionTypes.None:
-                val = offset;
+                fraction = offset;
                 break;
 
             case PathMotionTypes.Loop:
-                val = Core.pulse_normal * speed + offset;
+                fraction = Core.pulse_normal * speed + offset;
                 break;
 
             case PathMotionTypes.Phased:
-                val = Core.pulse_phased * speed + offset;
+                fraction = Core.pulse_phased * speed + offset;
                 break;
 
             // Beat moves during the first half of each cycle and sits at 0 for the second, e.g.
             // phase 0.25 gives C_curve(0.5), phase 0.7 gives 0.
             case PathMotionTypes.Beat:
-                val = Core.pulse_normal * speed + offset;
-                val = RXMath.Mod(val, 1.0f);
-                if (val < 0.5f)
+                fraction = Core.pulse_normal * speed + offset;
+                fraction = RXMath.Mod(fraction, 1.0f);
+                if (fraction < 0.5f)
                 {
-                    val = NMMath.C_curve(val * 2.0f);
+                    fraction = NMMath.C_curve(fraction * 2.0f);
                 }
                 else
                 {
-                    val = 0.0f;
+                    fraction = 0.0f;
                 }
                 break;
 
             case PathMotionTypes.PingPong:
-                val = Mathf.PingPong(Core.pulse_normal * speed + offset, 1.0f);
+                fraction = Mathf.PingPong(Core.pulse_normal * speed + offset, 1.0f);
                 // Capped at 0.999 so the Mod below cannot wrap a full 1.0 back to 0 and snap to
                 // minValue.
-                val = Mathf.Clamp(NMMath.EaseInOutSine(val), 0.0f, 0.999f);
+                fraction = Mathf.Clamp(NMMath.EaseInOutSine(fraction), 0.0f, 0.999f);
                 break;
 
             case PathMotionTypes.ZigZag:
-                val = Mathf.PingPong(Core.pulse_normal * speed + offset, 1.0f);
-                val = Mathf.Clamp(NMMath.EaseInOutQuint(val), 0.0f, 0.999f);
+                fraction = Mathf.PingPong(Core.pulse_normal * speed + offset, 1.0f);
+                fraction = Mathf.Clamp(NMMath.EaseInOutQuint(fraction), 0.0f, 0.999f);
                 break;
 
             case PathMotionTypes.Follow:
-                val = offset;
+                fraction = offset;
                 break;
         }
 
         // Wraps None and Follow offsets and Loop values past 1, so offset 1.25 behaves like 0.25.
-        val = RXMath.Mod(val, 1.0f);
+        fraction = RXMath.Mod(fraction, 1.0f);
 
-        return NMMath.Lerp(minValue, maxValue, val);
+        return NMMath.Lerp(minValue, maxValue, fraction);
     }
 
     /// <summary>
