@@ -75,20 +75,20 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		// effect, which is why Done is reused across Starting, GameOver, Ending and Sharing.
 		_stateMachine = new StateMachine(GamePageStates.nrOfStates, GamePageEvents.nrOfEvents);
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Idle, Action1);
-		_stateMachine.AddEventHandler(GamePageEvents.Start_Daily, GamePageStates.Idle, Action5);
-		_stateMachine.AddEventHandler(GamePageEvents.Start_Challenge, GamePageStates.Idle, Action10);
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Idle, StartNormalGame);
+		_stateMachine.AddEventHandler(GamePageEvents.Start_Daily, GamePageStates.Idle, StartDailyGame);
+		_stateMachine.AddEventHandler(GamePageEvents.Start_Challenge, GamePageStates.Idle, StartChallengeGame);
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Starting, Action2);	
-		_stateMachine.AddEventHandler(GamePageEvents.Game_Over, GamePageStates.Playing, Action3);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Starting, StartPlaying);	
+		_stateMachine.AddEventHandler(GamePageEvents.Game_Over, GamePageStates.Playing, EndGame);
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.GameOver, Action8);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Ending, Action4);			
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.GameOver, ReturnToIdle);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Ending, ShowGameOver);			
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Share, GamePageStates.Idle, Action6);
-		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Sharing, Action7);
+		_stateMachine.AddEventHandler(GamePageEvents.Share, GamePageStates.Idle, StartSharing);
+		_stateMachine.AddEventHandler(GamePageEvents.Done, GamePageStates.Sharing, EndSharing);
 		
-		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Tutorial, Action9);
+		_stateMachine.AddEventHandler(GamePageEvents.Touch, GamePageStates.Tutorial, EndTutorial);
 		
 		Background.instance.Init();
 		
@@ -160,7 +160,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 			}
 			else
 			{
-				Menu.instance.ReplaceExtraButton(ButtonExtraTypes.WatchVideo, ButtonExtraTypes.VideoReward, 20);
+				Menu.instance.ReplaceExtraButton(ButtonExtraTypes.WatchVideo, ButtonExtraTypes.VideoReward, Defines.DIAMONDS_PER_VIDEO);
 				Menu.instance.GiveVideoGift(_videoReward);
 
 				SoundPlayer.instance.PlaySound("Doubler");
@@ -226,7 +226,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 					}
 					else
 					{
-						_videoReward = 20;
+						_videoReward = Defines.DIAMONDS_PER_VIDEO;
 						AdsManager.instance.ShowIncentivizedAd();
 					}
 				}
@@ -616,7 +616,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		}
 		
 		// The remove-ads offer appears only after an interstitial was actually shown. The
-		// buy-state handler is subscribed only if the button was really added, and Action2
+		// buy-state handler is subscribed only if the button was really added, and StartPlaying
 		// unsubscribes it under the same check.
 		if(Menu.instance.extraButtonCount <= 1 && interstitialShown)
 		{
@@ -837,7 +837,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_dialog = null;
 	}
 	
-	void Action1()
+	void StartNormalGame()
 	{
 		DiamondBar.instance.HideDiamond();
 
@@ -856,7 +856,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		StartNewGame(GameModes.Normal);
 	}
 	
-	void Action2()
+	void StartPlaying()
 	{
 		Monster.instance.RemoveFromContainer();
 
@@ -881,7 +881,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_progress = 0;
 	}
 	
-	void Action3()
+	void EndGame()
 	{
 		bool normalEnding = true;
 
@@ -1013,7 +1013,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_progress = 0;
 	}
 	
-	void Action4()
+	void ShowGameOver()
 	{
 		LocalAchievements.instance.Check(false);
 		Splatters.instance.Save();
@@ -1089,7 +1089,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_progress = 0;
 	}
 
-	void Action5()
+	void StartDailyGame()
 	{ 
 		DiamondBar.instance.HideDiamond();
 
@@ -1112,7 +1112,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		StartNewGame(GameModes.Daily);
 	}
 	
-	void Action6()
+	void StartSharing()
 	{
 		// This keeps the session from resetting while the app is left for the share sheet.
 		Stats.instance.skipNextSessionReset = true;
@@ -1151,7 +1151,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_stateMachine.state = GamePageStates.Sharing;
 	}
 	
-	void Action7()
+	void EndSharing()
 	{
 		DiamondBar.instance.ShowDiamond(100000, 0);
 		
@@ -1164,14 +1164,14 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_progress = 0;
 	}
 
-	void Action8()
+	void ReturnToIdle()
 	{
 		_game.CleanUp();
 		_game.RemoveFromContainer();
 		Background.instance.Disable();
 
 		// Clearing touched means the next round needs a fresh touch, and an untouched start shows
-		// the tutorial in Action2.
+		// the tutorial in StartPlaying.
 		Core.touched = false;
 		
 		_dateContainer.isVisible = false;
@@ -1200,7 +1200,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_progress = 0;
 	}
 	
-	void Action9()
+	void EndTutorial()
 	{
 		Monster.instance.RemoveFromContainer();
 		
@@ -1209,7 +1209,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 		_stateMachine.state = GamePageStates.Playing; 
 	}
 	
-	void Action10()
+	void StartChallengeGame()
 	{
 		DiamondBar.instance.HideDiamond();
 		
@@ -1321,7 +1321,7 @@ public class PageGame: Page, FSingleTouchableInterface, FCapturedTouchableInterf
 				
 			case GamePageStates.Playing:
 				// This check and the release check below can both fire in the same frame. The
-				// second Game_Over has no handler in Ending, so Action3 runs only once.
+				// second Game_Over has no handler in Ending, so EndGame runs only once.
 				if(_game.state == GameStates.Game_Over)
 				{
 					_stateMachine.HandleEvent(GamePageEvents.Game_Over);
