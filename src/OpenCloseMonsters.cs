@@ -28,10 +28,10 @@ public class Blowfish : MonsterGizmo
 		AddChild (_eyes);
 		
 		_radius = _teethBig.textureRect.width * 0.45f;
-		_sawSmallW = _bodySmall.width;
-		_sawSmallH = _bodySmall.height;
-		_sawBigW = _bodyBig.width;
-		_sawBigH = _bodyBig.height;
+		_bodySmallW = _bodySmall.width;
+		_bodySmallH = _bodySmall.height;
+		_bodyBigW = _bodyBig.width;
+		_bodyBigH = _bodyBig.height;
 		
 		_blinkers.Add (_teethSmall);
 		_blinkers.Add (_bodySmall);
@@ -90,10 +90,10 @@ public class Blowfish : MonsterGizmo
 		_eyes.scale = NMMath.Lerp_ease(2, 0.7f, _openProgress, EaseMethods.easeMethodInBack);
 		// Both bodies share the same size curve and differ only through the big body's alpha
 		// below.
-		_bodySmall.width = NMMath.Lerp_ease(_sawBigW, _sawSmallW, _openProgress, EaseMethods.easeMethodInBack);
-		_bodySmall.height = NMMath.Lerp_ease(_sawBigH, _sawSmallH, _openProgress, EaseMethods.easeMethodInBack);
-		_bodyBig.width = NMMath.Lerp_ease(_sawBigW, _sawSmallW, _openProgress, EaseMethods.easeMethodInBack);
-		_bodyBig.height = NMMath.Lerp_ease(_sawBigH, _sawSmallH, _openProgress, EaseMethods.easeMethodInBack);
+		_bodySmall.width = NMMath.Lerp_ease(_bodyBigW, _bodySmallW, _openProgress, EaseMethods.easeMethodInBack);
+		_bodySmall.height = NMMath.Lerp_ease(_bodyBigH, _bodySmallH, _openProgress, EaseMethods.easeMethodInBack);
+		_bodyBig.width = NMMath.Lerp_ease(_bodyBigW, _bodySmallW, _openProgress, EaseMethods.easeMethodInBack);
+		_bodyBig.height = NMMath.Lerp_ease(_bodyBigH, _bodySmallH, _openProgress, EaseMethods.easeMethodInBack);
 		_teethBig.scale = NMMath.Lerp_ease(1, 0.22f, _openProgress, EaseMethods.easeMethodInBack);
 		_bodyBig.alpha = NMMath.Lerp_clamp_ease(1, 0, _openProgress, EaseMethods.easeMethodInQuint);
 		
@@ -101,10 +101,10 @@ public class Blowfish : MonsterGizmo
 		// animation smoothly.
 		if (_openProgress > 0.5f)
 		{
-			_radius = _sawSmallW * 0.75f;
+			_radius = _bodySmallW * 0.75f;
 		} else
 		{
-			_radius = _sawBigW * 0.65f;
+			_radius = _bodyBigW * 0.65f;
 		}
 	}
 	// ------------------------------------------------------------------------------------------------------------
@@ -145,10 +145,10 @@ public class Blowfish : MonsterGizmo
 	FSprite _teethBig;
 	FSprite _bodyBig;
 	float _radius;
-	float _sawSmallW;
-	float _sawSmallH;
-	float _sawBigW;
-	float _sawBigH;
+	float _bodySmallW;
+	float _bodySmallH;
+	float _bodyBigW;
+	float _bodyBigH;
 	float _openProgress;
 	
 	// ----------------------------------
