@@ -106,10 +106,10 @@ public class Trail : FGameObjectNode
 			// The distance ratio is clamped to 0..1, so any gap of 50 units or more uses the fast
 			// end values. At 25 units the smooth time is about 0.026 and the max speed about
 			// 50000.
-			float diff = NMMath.Lerp(0.05f, 0.002f, Mathf.Clamp01(touchDist/50.0f));
+			float smoothTime = NMMath.Lerp(0.05f, 0.002f, Mathf.Clamp01(touchDist/50.0f));
 			float maxSpeed = NMMath.Lerp(1.0f, 100000.0f, Mathf.Clamp01(touchDist/50.0f));
 			// trailVelocity carries over between frames; SmoothDamp needs it kept.
-			trailPos = Vector2.SmoothDamp(trailPos, Core.touchPos, ref trailVelocity, diff, maxSpeed, Time.deltaTime);
+			trailPos = Vector2.SmoothDamp(trailPos, Core.touchPos, ref trailVelocity, smoothTime, maxSpeed, Time.deltaTime);
 
 			x = trailPos.x;
 			y = trailPos.y;
