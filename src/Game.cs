@@ -503,8 +503,7 @@ public class Game : FContainer
 			}
 			float warningY = Futile.screen.halfHeight * .5f;
 			float warningYMax = ScoreBoard.instance.gameY * Core.gameScaleInv - (ScoreBoard.instance.scoreHeight * Core.gameScaleInv * .5f) - _warning.height * .5f;
-			float y = Mathf.Min(warningY, warningYMax);
-			_warning.y = y;
+			_warning.y = Mathf.Min(warningY, warningYMax);
 			_warning.rotation = NMRandom.Range(-10, 10);
 			_dotLayer.AddChild(_warning);
 			_warningNeeded = 0;
@@ -625,9 +624,9 @@ public class Game : FContainer
 				Background.instance.NextBackground(0, -Core.gameHalfHeight);
 				break;
 			case GameModes.Daily:
-				int dayOfYear = Core.currentDailyChallange.date.Year + Core.currentDailyChallange.date.Month + Core.currentDailyChallange.date.Day;
-				dayOfYear = dayOfYear % Background.nrOfNormalBackgrounds;
-				Background.instance.NextBackground(dayOfYear, -Core.gameHalfHeight);
+				int dailyBG = Core.currentDailyChallange.date.Year + Core.currentDailyChallange.date.Month + Core.currentDailyChallange.date.Day;
+				dailyBG = dailyBG % Background.nrOfNormalBackgrounds;
+				Background.instance.NextBackground(dailyBG, -Core.gameHalfHeight);
 				break;
 			case GameModes.Challenge:
 				int challengeBG = Background.nrOfNormalBackgrounds + int.Parse(Core.activeChallenge.challengeId) % Background.nrOfChallengeBackgrounds;
