@@ -238,11 +238,11 @@ public class JawTop : FSpacer
         FSprite topSprite = new FSprite("Menu_Monsters/Jaw_Top");
         topSprite.scale = width / topSprite.width;
 
-        FSprite backageImg = new FSprite("Blank");
-        backageImg.color = RXColor.GetColorFromHex(0xA3DB30);
-        backageImg.width = topSprite.width;
-        backageImg.height = topHeight - topSprite.height + 10;
-        AddChild(backageImg);
+        FSprite backgroundImg = new FSprite("Blank");
+        backgroundImg.color = RXColor.GetColorFromHex(0xA3DB30);
+        backgroundImg.width = topSprite.width;
+        backgroundImg.height = topHeight - topSprite.height + 10;
+        AddChild(backgroundImg);
 
         AddChild(topSprite);
 
@@ -254,7 +254,7 @@ public class JawTop : FSpacer
         spots.anchorX = 0.0f;
         spots.anchorY = 0.0f;
         spots.x = 0;
-        spots.y = backageImg.y;
+        spots.y = backgroundImg.y;
         AddStaticChild(spots);
     }
 }
