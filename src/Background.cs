@@ -76,7 +76,6 @@ public class Background : FContainer
 	/// </summary>
 	public void NextBackground(int backgroundNr, float startPositionY)
 	{
-		float inverseScale = 1.0f / this.scale;
 		float backgroundScale = 2;
 
 		// A previous strip that has not wrapped yet is dropped, so only one is ever kept.

@@ -107,7 +107,7 @@ public class MonsterGizmo : Gizmo
     /// </summary>
     public override void HandleAddedToStage()
     {
-        base.ListenForLateUpdate(this.LateUpdate);
+        ListenForLateUpdate(LateUpdate);
         base.HandleAddedToStage();
     }
 
