@@ -717,9 +717,9 @@ public class Game : FContainer
 				Background.instance.NextBackground(backgroundId, levelEnd.y);
 				break;
 			case GameModes.Daily:
-				int backgroundId2 = Core.currentDailyChallange.date.Year + Core.currentDailyChallange.date.Month + Core.currentDailyChallange.date.Day + levelEnd.levelNr;
-				backgroundId2 = backgroundId2 % Background.nrOfNormalBackgrounds;
-				Background.instance.NextBackground(backgroundId2, levelEnd.y);
+				int dailyBackgroundId = Core.currentDailyChallange.date.Year + Core.currentDailyChallange.date.Month + Core.currentDailyChallange.date.Day + levelEnd.levelNr;
+				dailyBackgroundId = dailyBackgroundId % Background.nrOfNormalBackgrounds;
+				Background.instance.NextBackground(dailyBackgroundId, levelEnd.y);
 				break;
 			case GameModes.Challenge:
 			default:
