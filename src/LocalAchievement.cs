@@ -20,9 +20,9 @@ public class LocalAchievement
 	/// </summary>
 	public float CalcPercentage()
 	{
-		float num = (float)valueCurrent / (float)valueNeeded * 100f;
-		num = Mathf.Clamp(num, 0f, 100f);
-		return num;
+		float percentage = (float)valueCurrent / valueNeeded * 100f;
+		percentage = Mathf.Clamp(percentage, 0f, 100f);
+		return percentage;
 	}
 
 	public bool IsCleared()

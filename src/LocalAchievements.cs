@@ -128,28 +128,28 @@ public class LocalAchievements
 		AddAchievement(Achievements.MmmFingers2_5_games, 5);
 
 		//Bronze Medal Starter
-		AddAchievement(Achievements.MmmFingers2_Bronze_start, Medal.rankStatesValues[0]);
+		AddAchievement(Achievements.MmmFingers2_Bronze_start, Medal.rankStatesValues[Rank_States.Once]);
 
 		//100 Bronze Medals
-		AddAchievement(Achievements.MmmFingers2_Bronze_100, Medal.rankStatesValues[1]);
+		AddAchievement(Achievements.MmmFingers2_Bronze_100, Medal.rankStatesValues[Rank_States.Cleared]);
 
 		//Silver Medal Starter
-		AddAchievement(Achievements.MmmFingers2_Silver_start, Medal.rankStatesValues[0]);
+		AddAchievement(Achievements.MmmFingers2_Silver_start, Medal.rankStatesValues[Rank_States.Once]);
 
 		//100 Silver Medals
-		AddAchievement(Achievements.MmmFingers2_Silver_100, Medal.rankStatesValues[1]);
+		AddAchievement(Achievements.MmmFingers2_Silver_100, Medal.rankStatesValues[Rank_States.Cleared]);
 
 		//Gold Medal Starter
-		AddAchievement(Achievements.MmmFingers2_Gold_start, Medal.rankStatesValues[0]);
+		AddAchievement(Achievements.MmmFingers2_Gold_start, Medal.rankStatesValues[Rank_States.Once]);
 
 		//100 Gold Medals
-		AddAchievement(Achievements.MmmFingers2_Gold_100, Medal.rankStatesValues[1]);
+		AddAchievement(Achievements.MmmFingers2_Gold_100, Medal.rankStatesValues[Rank_States.Cleared]);
 
 		//Diamond Medal Starter
-		AddAchievement(Achievements.MmmFingers2_Diamond_start, Medal.rankStatesValues[0]);
+		AddAchievement(Achievements.MmmFingers2_Diamond_start, Medal.rankStatesValues[Rank_States.Once]);
 
 		//100 Diamond Medals
-		AddAchievement(Achievements.MmmFingers2_Diamond_100, Medal.rankStatesValues[1]);
+		AddAchievement(Achievements.MmmFingers2_Diamond_100, Medal.rankStatesValues[Rank_States.Cleared]);
 
 		//Hundred Bites
 		AddAchievement(Achievements.MmmFingers2_Hundred_bites, 100);
@@ -267,18 +267,18 @@ public class LocalAchievements
 	public void Check(bool forceReport = false)
 	{
 		UpdateAchievement(Achievements.MmmFingers2_5_games, 				Stats.instance.gamesPlayed, 				forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Bronze_start, 			Stats.instance.medalsCollected[0],	 		forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Bronze_100, 				Stats.instance.medalsCollected[0], 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Silver_start, 			Stats.instance.medalsCollected[1], 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Silver_100, 				Stats.instance.medalsCollected[1], 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Gold_start, 				Stats.instance.medalsCollected[2], 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Gold_100, 				Stats.instance.medalsCollected[2], 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Diamond_start, 			Stats.instance.medalsCollected[3], 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Diamond_100, 			Stats.instance.medalsCollected[3], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Bronze_start, 			Stats.instance.medalsCollected[Ranks.Bronze],	 		forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Bronze_100, 				Stats.instance.medalsCollected[Ranks.Bronze], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Silver_start, 			Stats.instance.medalsCollected[Ranks.Silver], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Silver_100, 				Stats.instance.medalsCollected[Ranks.Silver], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Gold_start, 				Stats.instance.medalsCollected[Ranks.Gold], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Gold_100, 				Stats.instance.medalsCollected[Ranks.Gold], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Diamond_start, 			Stats.instance.medalsCollected[Ranks.Diamond], 			forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Diamond_100, 			Stats.instance.medalsCollected[Ranks.Diamond], 			forceReport);
 		UpdateAchievement(Achievements.MmmFingers2_Hundred_bites, 			Stats.instance.gameOverBitten, 				forceReport);
 		UpdateAchievement(Achievements.MmmFingers2_Shiny_dozen, 			Stats.instance.medalStreakRecord, 			forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Gold_set, 				Stats.instance.medalStreaksRecords[2], 		forceReport);
-		UpdateAchievement(Achievements.MmmFingers2_Triple_diamond, 			Stats.instance.medalStreaksRecords[3], 		forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Gold_set, 				Stats.instance.medalStreaksRecords[Ranks.Gold], 		forceReport);
+		UpdateAchievement(Achievements.MmmFingers2_Triple_diamond, 			Stats.instance.medalStreaksRecords[Ranks.Diamond], 		forceReport);
 		UpdateAchievement(Achievements.MmmFingers2_Straight, 				Stats.instance.increasingRankStreakRecord, 	forceReport);
 		UpdateAchievement(Achievements.MmmFingers2_Pro, 					Stats.instance.scoreRecord, 				forceReport);
 		UpdateAchievement(Achievements.MmmFingers2_Master, 					Stats.instance.scoreRecord, 				forceReport);
@@ -303,7 +303,7 @@ public class LocalAchievements
 	public float CalcCompletion()
 	{
 		// With no achievements this is zero, and 0/0 gives NaN.
-		float totalPossible = (float)_achievements.Count * 100.0f;
+		float totalPossible = _achievements.Count * 100.0f;
 		float totalCleared = 0f;
 
 		foreach(LocalAchievement achievementInfo in _achievements)
