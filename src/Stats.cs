@@ -105,10 +105,10 @@ public class Stats
 	public int medalStreak;
 	public int medalStreakRecord;
 
-	public int[] medalsCollected = new int[4];
+	public int[] medalsCollected = new int[Ranks.NrOfRanks];
 
-	public int[] medalStreaks = new int[4];
-	public int[] medalStreaksRecords = new int[4];
+	public int[] medalStreaks = new int[Ranks.NrOfRanks];
+	public int[] medalStreaksRecords = new int[Ranks.NrOfRanks];
 
 	public int previousRank = -1;
 	public int increasingRankStreak;
@@ -254,7 +254,7 @@ public class Stats
 			}
         }
 
-        return -1;
+        return Rank_States.None;
 	}
 
     public void UpdateAverage(GameModes gameMode)
@@ -262,7 +262,7 @@ public class Stats
         if (gameMode == GameModes.Normal)
         {
             scoreAverageCount++;
-            scoreAverage += ((double)scoreLast - scoreAverage) / scoreAverageCount;
+            scoreAverage += (scoreLast - scoreAverage) / scoreAverageCount;
         }
     }
 
@@ -359,7 +359,7 @@ public class Stats
                 previousRank = -1;
                 increasingRankStreak = 0;
 
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Ranks.NrOfRanks; i++)
                 {
                     medalStreaks[i] = 0;
                 }
