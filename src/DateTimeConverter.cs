@@ -44,9 +44,7 @@ public class DateTimeConverter : JsonConverter
         int mm = int.Parse(value["mm"].ToString());
         int ss = int.Parse(value["ss"].ToString());
 
-        DateTime date = new DateTime(y, m, d, hh, mm, ss);
-        
-        return date;
+        return new DateTime(y, m, d, hh, mm, ss);
 
     }
 }

@@ -50,7 +50,7 @@ public class FreeGiftManager
 	/// </summary>
 	public void Load()
 	{
-		SavedData savedData = SavedData.Load("FreeGift");
+		SavedData savedData = SavedData.Load(_key);
 		if (savedData != null)
 		{
 			try
@@ -83,7 +83,7 @@ public class FreeGiftManager
 		// Writes the singleton, not this, so calling Save on any reference stores the live
 		// instance.
 		jsonWriter.Write(_instance);
-		SavedData.Save(sb.ToString(), "FreeGift");
+		SavedData.Save(sb.ToString(), _key);
 	}
 
 	public void Reset()
@@ -123,8 +123,7 @@ public class FreeGiftManager
 
 	public string GetTimeUntilNextGift()
 	{
-		double secondsUntilNextGift = GetSecondsUntilNextGift();
-		TimeSpan timeSpan = TimeSpan.FromSeconds(secondsUntilNextGift);
+		TimeSpan timeSpan = TimeSpan.FromSeconds(GetSecondsUntilNextGift());
 		// Only hours, minutes and seconds are shown, and days are dropped. Waits set here never
 		// exceed 6 hours.
 		return string.Format("{0:D1}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
@@ -178,12 +177,12 @@ public class FreeGiftManager
 		}
 		// The roll goes to 250 when below 1 and to 100 when below 10. Otherwise the amount depends
 		// on the balance and the purchase flag below.
-		int num = NMRandom.Int(1000);
-		if (num < 1)
+		int roll = NMRandom.Int(1000);
+		if (roll < 1)
 		{
 			return 250;
 		}
-		if (num < 10)
+		if (roll < 10)
 		{
 			return 100;
 		}
@@ -224,23 +223,23 @@ public class FreeGiftManager
 		{
 			return false;
 		}
-		double totalSeconds = (nextGiftTime - UnbiasedTime.Instance.Now()).TotalSeconds;
-		if (totalSeconds <= 0.0)
+		double secondsUntilGift = (nextGiftTime - UnbiasedTime.Instance.Now()).TotalSeconds;
+		if (secondsUntilGift <= 0.0)
 		{
 			return false;
 		}
-		double totalSeconds2 = (UnbiasedTime.Instance.Now() - lastTimeTheWaitTimeWasDisplayed).TotalSeconds;
+		double secondsSinceDisplayed = (UnbiasedTime.Instance.Now() - lastTimeTheWaitTimeWasDisplayed).TotalSeconds;
 		// Further from the gift means rarer reminders. Over an hour away needs 5 minutes since the
 		// last display, over 10 minutes away needs 3 minutes, otherwise 30 seconds.
-		if (totalSeconds > 3600.0)
+		if (secondsUntilGift > 3600.0)
 		{
-			return totalSeconds2 >= 300.0;
+			return secondsSinceDisplayed >= 300.0;
 		}
-		if (totalSeconds > 600.0)
+		if (secondsUntilGift > 600.0)
 		{
-			return totalSeconds2 >= 180.0;
+			return secondsSinceDisplayed >= 180.0;
 		}
-		return totalSeconds2 >= 30.0;
+		return secondsSinceDisplayed >= 30.0;
 	}
 
 	/// <summary>
