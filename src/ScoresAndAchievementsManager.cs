@@ -97,7 +97,7 @@ public abstract class ScoresAndAchievementsManager
 		{
 			if (connected)
 			{
-				_localPlayerId = ((IUserProfile)UnityEngine.Social.localUser).id;
+				_localPlayerId = UnityEngine.Social.localUser.id;
 			}
 			return _localPlayerId;
 		}

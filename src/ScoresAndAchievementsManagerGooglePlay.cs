@@ -289,7 +289,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
         // Example: a forced-off Best_Score load at Time.time 200 after a load at 100 is skipped,
         // since 100 is below 180.
         float minimumLoadInterval = leaderboard == Leaderboards.Best_Score ? SCORE_LOAD_INTERVAL_DAILY : SCORE_LOAD_INTERVAL_OTHER;
-        if (!force && Time.time - scores.lastScoreLoadTime < minimumLoadInterval && !force) {
+        if (!force && Time.time - scores.lastScoreLoadTime < minimumLoadInterval) {
             Debug.Log("[ScoresAndAchievementsManagerGooglePlay] skip load");
             return;
         }
@@ -339,8 +339,8 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
                 100,
                 LeaderboardCollection.Social,
                 timeSpan,
-                (LeaderboardScoreData obj) => {
-                    ScoresLoadedCallback(obj, FRIENDS);
+                (LeaderboardScoreData data) => {
+                    ScoresLoadedCallback(data, FRIENDS);
                 });
 
             // Get global scores
@@ -350,8 +350,8 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
                 100,
                 LeaderboardCollection.Public,
                 timeSpan,
-                (LeaderboardScoreData obj) => {
-                    ScoresLoadedCallback(obj, GLOBAL);
+                (LeaderboardScoreData data) => {
+                    ScoresLoadedCallback(data, GLOBAL);
                 });
 
             // Get local/self scores
@@ -361,8 +361,8 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
                 100,
                 LeaderboardCollection.Public,
                 timeSpan,
-                (LeaderboardScoreData obj) => {
-                    ScoresLoadedCallback(obj, LOCAL);
+                (LeaderboardScoreData data) => {
+                    ScoresLoadedCallback(data, LOCAL);
                 });
         } else {
             Debug.Log("[ScoresAndAchievementsManager] Error no leaderboard found");
@@ -406,7 +406,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
 
         // The player is matched by id so their own alias can come from the signed-in profile, not
         // from a lookup.
-        string localPlayerId = ((IUserProfile)UnityEngine.Social.localUser).id;
+        string localPlayerId = UnityEngine.Social.localUser.id;
 
         Leaderboards leaderboard = GetLeaderboard(data.Id);
         ScoreSet scores = GetScoreSet(leaderboard);
@@ -448,7 +448,7 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
                     // Each reply that contains the player adds them again, so localScores can hold
                     // up to three entries per load.
                     scores.localScores.Add(score);
-                    score.alias = ((IUserProfile)UnityEngine.Social.localUser).userName;
+                    score.alias = UnityEngine.Social.localUser.userName;
                 } else {
                     if (!isSelfScoreData) {
                         if (playerIdToNameDictionary.ContainsKey(iScore.userID)) {
@@ -477,8 +477,8 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
             // CheckForFinished sees the names.
             if (userIds != null && userIds.Count > 0) {
                 UnityEngine.Social.Active.LoadUsers(userIds.ToArray(),
-                    (IUserProfile[] obj) => {
-                        UserLoadedCallback(obj);
+                    (IUserProfile[] users) => {
+                        UserLoadedCallback(users);
                         if (type == FRIENDS) {
                             loadingFriends = false;
                             Debug.Log("[ScoresAndAchievementsManagerGooglePlay] [loading] friends complete");
@@ -555,8 +555,8 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
             // Opening a screen while signed out starts an interactive sign-in, and success turns
             // auto sign-in back on.
             UnityEngine.Social.localUser.Authenticate(
-                (bool obj) => {
-                    if (obj) {
+                (bool success) => {
+                    if (success) {
                         EnableAutoSignIn();
                         string googleLeaderboardId = GetLeaderboardId(leaderboard);
 
@@ -588,8 +588,8 @@ public class ScoresAndAchievementsManagerGooglePlay : ScoresAndAchievementsManag
             UnityEngine.Social.ShowAchievementsUI();
         } else {
             UnityEngine.Social.localUser.Authenticate(
-                (bool obj) => {
-                    if (obj) {
+                (bool success) => {
+                    if (success) {
                         EnableAutoSignIn();
                         UnityEngine.Social.ShowAchievementsUI();
                     }
