@@ -38,7 +38,7 @@ public class AdsManager
 		HeyzapAds.Start(appTokenString, rewardMarket);
 		
 		// decalre banner listener
-		HZBannerAd.AdDisplayListener listener = (string adState, string adTag) =>
+		HZBannerAd.AdDisplayListener bannerListener = (string adState, string adTag) =>
 		{
 			if( adState == "loaded" ){
 				Debug.Log("[AdManager] Banner Loaded");
@@ -62,11 +62,11 @@ public class AdsManager
 		};
 			
 		// set decleared listener for banner
-		HZBannerAd.SetDisplayListener(listener);
+		HZBannerAd.SetDisplayListener(bannerListener);
 		
 		
 		// declare interstitial listener
-		HZInterstitialAd.AdDisplayListener listener2 = (string adState, string adTag) =>
+		HZInterstitialAd.AdDisplayListener interstitialListener = (string adState, string adTag) =>
 		{
 			// Music is paused while an interstitial is on screen and resumed when it hides.
 			if( adState.Equals("show"))
@@ -97,7 +97,7 @@ public class AdsManager
 			}
 		};
 
-		HZInterstitialAd.SetDisplayListener(listener2);
+		HZInterstitialAd.SetDisplayListener(interstitialListener);
 
 
 		// Fetch ad
