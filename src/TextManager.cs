@@ -36,9 +36,9 @@ public class TextManager
 #if UNITY_ANDROID
             if (lang.Equals("Portuguese"))
             {
-                AndroidJavaClass androidJavaClass = new AndroidJavaClass("java/util/Locale");
-                AndroidJavaObject androidJavaObject = androidJavaClass.CallStatic<AndroidJavaObject>("getDefault");
-                string language = androidJavaObject.Call<string>("toString");
+                AndroidJavaClass localeClass = new AndroidJavaClass("java/util/Locale");
+                AndroidJavaObject defaultLocale = localeClass.CallStatic<AndroidJavaObject>("getDefault");
+                string language = defaultLocale.Call<string>("toString");
 
                 if (language.Equals("pt_PT"))
                 {
