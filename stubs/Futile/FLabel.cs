@@ -8,7 +8,6 @@ public class FTextParams
 
 public class FCharInfo
 {
-	public float height;
 }
 
 public class FLetterQuad
@@ -42,9 +41,7 @@ public class FFont
 	public FCharInfo GetElementForChar(char character)
 	{
 		if (char.IsControl(character)) return null;
-		FCharInfo charInfo = new FCharInfo();
-		charInfo.height = LINE_HEIGHT;
-		return charInfo;
+		return new FCharInfo();
 	}
 
 	public FLetterQuadLine[] GetQuadInfoForText(string text, FTextParams textParams)
